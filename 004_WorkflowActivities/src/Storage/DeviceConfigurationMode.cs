@@ -1,0 +1,13 @@
+namespace WorkflowActivities.Storage
+{
+    /// <summary>
+    /// Unlimited runs until stopped, BatchSize stops after the set count, and SingleShot configures
+    /// one device.
+    /// </summary>
+    public enum DeviceConfigurationMode
+    {
+        Unlimited,
+        BatchSize,
+        SingleShot
+    }
+}
