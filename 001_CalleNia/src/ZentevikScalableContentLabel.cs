@@ -19,7 +19,7 @@ namespace CalleNia
 
         private static readonly DependencyProperty ContentProperty =
             DependencyProperty.Register("Content", typeof(string),
-                typeof(ZentevikPathTrimmingLabel),
+                typeof(ZentevikScalableContentLabel),
                 new UIPropertyMetadata(string.Empty));
 
         public ZentevikScalableContentLabel()
