@@ -24,7 +24,7 @@ namespace WorkflowDataHandler
         /// <param name="exportFilePath">The export file path.</param>
         public void Export(List<SerializedFeatureItemData> serializedFeatureItemDatas, string exportFilePath)
         {
-            if (!Utility.String.IsValidFilePath(exportFilePath))
+            if (!Utility.StringHelper.IsValidFilePath(exportFilePath))
             {
                 throw new ArgumentException(Strings.NoValidFilePathError);
             }
@@ -159,7 +159,7 @@ namespace WorkflowDataHandler
                     }
                     else
                     {
-                        convertedStringPart = Utility.String.ToUpperFirstLetter(currentStringPart);
+                        convertedStringPart = Utility.StringHelper.ToUpperFirstLetter(currentStringPart);
                     }
                     convertedName.Append(convertedStringPart);
                 }

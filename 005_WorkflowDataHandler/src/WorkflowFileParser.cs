@@ -38,6 +38,8 @@ namespace WorkflowDataHandler
         {
             if (!String.IsNullOrEmpty(fileLocation))
             {
+                // Keys left behind by an earlier parse that failed are dropped first.
+                _settings.Clear();
                 // Reading fills the dictionary first, so mandatory-field checks for the given comm
                 // type see all raw keys before they are consumed.
                 ParseWorkflowFileSettings(fileLocation);

@@ -1,0 +1,11 @@
+namespace WorkflowDataHandler
+{
+    /// <summary>
+    /// The file formats that serialized feature item data can be exported to.
+    /// </summary>
+    public enum FileFormat
+    {
+        Xml,
+        Csv
+    }
+}
