@@ -243,10 +243,10 @@ namespace Scheduler
         /// </summary>
         private void ParseData()
         {
-            // A list with "*" may hold at most _dataSize comma-separated values, so ParseWriteData
+            // A byte list may hold at most _dataSize comma-separated values, so ParseWriteData
             // never indexes past the block. On this or any later failure, _data keeps its last
             // good value.
-            if (_dataString.Contains("*") &&
+            if (_dataString.Contains(",") &&
                 _dataString.Count(x => x == ',') + 1 > _dataSize)
             {
                 _dataCorrectlyParsed = false;
@@ -258,9 +258,9 @@ namespace Scheduler
             // 01 02 00 00.
             var data = new byte[_dataSize];
 
-            // A "*" selects the byte-list form. Any other text is read as one unsigned decimal
+            // A comma selects the byte-list form. Any other text is read as one unsigned decimal
             // number spread across the whole block.
-            if (_dataString.Contains("*"))
+            if (_dataString.Contains(","))
             {
                 if (!ParseWriteData(ref data))
                 {

@@ -183,13 +183,13 @@ namespace Scheduler
             // Check if there is schedule configured to execute.
             if (Schedule == null)
             {
-                throw new ArgumentException(CoreResources.NOSCHEDULECONFIGURED);
+                throw new ArgumentException(SchedulerResources.NOSCHEDULECONFIGURED);
             }
 
             // Check if there is Schedule Item selected to execute and schedule items are configured.
             _selectedNode = selectedNode;
 
-            // Schedules that write to the device (DcWrite or DcCopySource) first open a
+            // Schedules that write to the device (Write or Copy) first open a
             // traceability session; execution starts on its own thread only once SessionStarted
             // fires.
             if (Schedule.IsValid)
@@ -198,8 +198,8 @@ namespace Scheduler
                     Schedule.ScheduleItems.OfType<DcItem>()
                         .Any(
                             item =>
-                                item.ItemType == DcItem.DcItemType.DcWrite ||
-                                item.ItemType == DcItem.DcItemType.DcCopySource);
+                                item.ItemType == DcItem.DcItemType.Write ||
+                                item.ItemType == DcItem.DcItemType.Copy);
 
                 if (!containsDcItem)
                 {
@@ -745,10 +745,11 @@ namespace Scheduler
         private void ExecuteCmdItem(CmdItem item)
         {
             //Cmd with IInTrans are not supported through Util
-            if (_commManager.CurrentCommType != CommType.Util && _running)
+            if (_commManager.CurrentCommType == CommType.Util && _running)
             {
                 Stop();
                 OnScheduleStop(string.Format(SchedulerResources.NOSUPPORTCOMMTYPE, _commManager.CurrentCommType));
+                return;
             }
 
             // AddressType 0 keeps the selected node; any other value sends to a copy of it with
@@ -787,13 +788,13 @@ namespace Scheduler
 
             switch (item.ItemType)
             {
-                case DcItem.DcItemType.DcRead:
+                case DcItem.DcItemType.Read:
                     _devLayer.MemBankLoader.DataContainerRead(selectedNode, item.Dc, item.Field, TransactionDataChanged, DeviceLayerOnTransactionIdAssigned);
                     break;
-                case DcItem.DcItemType.DcWrite:
+                case DcItem.DcItemType.Write:
                     _devLayer.MemBankLoader.DataContainerWriteArray(selectedNode, item.Dc, item.Field, item.DataArray);
                     break;
-                case DcItem.DcItemType.DcWriteSource:
+                case DcItem.DcItemType.Verify:
                     // Stored before the read, because the verify callback compares the read bytes
                     // against it.
                     _dataToVerify = item.DataArray;
@@ -802,7 +803,7 @@ namespace Scheduler
                     // starts before the compare or copy is done.
                     _waitPulse.Wait();
                     break;
-                case DcItem.DcItemType.DcCopySource:
+                case DcItem.DcItemType.Copy:
                     _devLayer.MemBankLoader.DataContainerRead(selectedNode, item.Dc, item.Field, DeviceLayerOnDataChangedForCopy, null);
                     _waitPulse.Wait();
                     // The copy callback clears _running on a failed read; the write is then

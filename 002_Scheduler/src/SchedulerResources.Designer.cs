@@ -343,5 +343,257 @@ namespace Scheduler {
                 return ResourceManager.GetString("ScheduleErrorOnly1Bank8M2Mb", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check schedule.
+        /// </summary>
+        internal static string CheckSchedulerActivityField {
+            get {
+                return ResourceManager.GetString("CheckSchedulerActivityField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Execute schedule.
+        /// </summary>
+        internal static string ExecuteScheduleActivityField {
+            get {
+                return ResourceManager.GetString("ExecuteScheduleActivityField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Exception when running the scheduler: {0}.
+        /// </summary>
+        internal static string ExceptionWhenRunningScheduler {
+            get {
+                return ResourceManager.GetString("ExceptionWhenRunningScheduler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to OK.
+        /// </summary>
+        internal static string CommandResultOk {
+            get {
+                return ResourceManager.GetString("CommandResultOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error.
+        /// </summary>
+        internal static string CommandResultError {
+            get {
+                return ResourceManager.GetString("CommandResultError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Device overloaded.
+        /// </summary>
+        internal static string CommandResultDeviceOverloaded {
+            get {
+                return ResourceManager.GetString("CommandResultDeviceOverloaded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed: caught exception.
+        /// </summary>
+        internal static string CommandResultFailedCaughtException {
+            get {
+                return ResourceManager.GetString("CommandResultFailedCaughtException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed: invalid argument.
+        /// </summary>
+        internal static string CommandResultFailedInvalidArgument {
+            get {
+                return ResourceManager.GetString("CommandResultFailedInvalidArgument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed: uncaught exception.
+        /// </summary>
+        internal static string CommandResultFailedUncaughtException {
+            get {
+                return ResourceManager.GetString("CommandResultFailedUncaughtException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No such device.
+        /// </summary>
+        internal static string CommandResultNoSuchDevice {
+            get {
+                return ResourceManager.GetString("CommandResultNoSuchDevice", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not applicable.
+        /// </summary>
+        internal static string CommandResultNotApplicable {
+            get {
+                return ResourceManager.GetString("CommandResultNotApplicable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1}, data {2}.
+        /// </summary>
+        internal static string CommandResultWithData {
+            get {
+                return ResourceManager.GetString("CommandResultWithData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1}.
+        /// </summary>
+        internal static string CommandResultWithoutData {
+            get {
+                return ResourceManager.GetString("CommandResultWithoutData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to More values than the data size of {0} bytes holds..
+        /// </summary>
+        internal static string ParameterDataSizeExceeded {
+            get {
+                return ResourceManager.GetString("ParameterDataSizeExceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value &apos;{0}&apos; is no byte in decimal or hex..
+        /// </summary>
+        internal static string ParameterWriteIncorrectFormat {
+            get {
+                return ResourceManager.GetString("ParameterWriteIncorrectFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value &apos;{0}&apos; is not a decimal number..
+        /// </summary>
+        internal static string ParameterWriteNotNumber {
+            get {
+                return ResourceManager.GetString("ParameterWriteNotNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Value {0} is too large; the maximum is {1}..
+        /// </summary>
+        internal static string ParameterWriteIncorrectFormat2 {
+            get {
+                return ResourceManager.GetString("ParameterWriteIncorrectFormat2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule file version is incompatible..
+        /// </summary>
+        internal static string SchedulerTemplateFormatIncompatible {
+            get {
+                return ResourceManager.GetString("SchedulerTemplateFormatIncompatible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot move the item: there is no item next to it..
+        /// </summary>
+        internal static string CannotMoveItemForNullObject {
+            get {
+                return ResourceManager.GetString("CannotMoveItemForNullObject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Matching Begin For item not found..
+        /// </summary>
+        internal static string ItemNotFound {
+            get {
+                return ResourceManager.GetString("ItemNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Matching End For item not found..
+        /// </summary>
+        internal static string EndForItemNotFound {
+            get {
+                return ResourceManager.GetString("EndForItemNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No schedule configured..
+        /// </summary>
+        internal static string NOSCHEDULECONFIGURED {
+            get {
+                return ResourceManager.GetString("NOSCHEDULECONFIGURED", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Commands are not supported for communication type {0}..
+        /// </summary>
+        internal static string NOSUPPORTCOMMTYPE {
+            get {
+                return ResourceManager.GetString("NOSUPPORTCOMMTYPE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No matching for command was found..
+        /// </summary>
+        internal static string FORNOTFOUND {
+            get {
+                return ResourceManager.GetString("FORNOTFOUND", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Data container item type not supported..
+        /// </summary>
+        internal static string NOSUPPORTDCITEM {
+            get {
+                return ResourceManager.GetString("NOSUPPORTDCITEM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reading the data container failed..
+        /// </summary>
+        internal static string DCITEMFAIL {
+            get {
+                return ResourceManager.GetString("DCITEMFAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Data container verify failed: the data differs..
+        /// </summary>
+        internal static string DCITEMCOMPAREFAIL {
+            get {
+                return ResourceManager.GetString("DCITEMCOMPAREFAIL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load schedule.
+        /// </summary>
+        internal static string LoadScheduleFileActivityField {
+            get {
+                return ResourceManager.GetString("LoadScheduleFileActivityField", resourceCulture);
+            }
+        }
     }
 }

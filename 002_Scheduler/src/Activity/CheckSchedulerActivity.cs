@@ -38,7 +38,7 @@ namespace Scheduler.Activity
                 {
                     if (HasInfinityLoop(typeSchedule.Value))
                     {
-                        // Any schedule type other than Secondary is reported under the primary
+                        // Any schedule type other than Load is reported under the primary
                         // step.
                         HandleFailure(typeSchedule);
                         HandleDone(false);
@@ -51,7 +51,7 @@ namespace Scheduler.Activity
 
         private void HandleFailure(KeyValuePair<ScheduleFileTypes, Schedule> typeSchedule)
         {
-            var step = typeSchedule.Key == ScheduleFileTypes.Secondary
+            var step = typeSchedule.Key == ScheduleFileTypes.Load
                 ? CheckScheduleFileActivityStep.CheckSecondarySchedule
                 : CheckScheduleFileActivityStep.CheckPrimarySchedule;
 

@@ -34,7 +34,7 @@ namespace Scheduler.Activity
         /// releases the wait.
         /// </summary>
         private bool AllStopped => _schedulersExecutor == null ||
-                                   _schedulersExecutor.All(x => x.Value.State == States.STOPPED);
+                                   _schedulersExecutor.All(x => x.Value.State == ScheduleExecutorState.Stopped);
 
         /// <summary>
         /// Depends on ResetActivity having built the executor dictionary first.
@@ -50,7 +50,7 @@ namespace Scheduler.Activity
         protected override void ResetActivity()
         {
             _activityContent.SetCurrentStep(Enum.GetName(typeof(SchedulerActivityStep),
-                SchedulerActivityStep.ExecuteSchedule));
+                SchedulerActivityStep.RunSchedule));
 
             // A fresh dictionary and fresh executors on every reset, so handlers and state from an
             // earlier run do not carry over.
@@ -75,9 +75,14 @@ namespace Scheduler.Activity
                     // Set before Start so item events raised by this executor are matched against
                     // its own query command ids.
                     _runningExecutor = typeSchedule.Value;
-                    StartScheduler(typeSchedule.Value);
-                    // Blocks until a state change finds every executor stopped; Start failing does
-                    // not pulse, so this relies on the executor still reporting its stop.
+                    // A failed start has already ended the activity unsuccessfully, so there is
+                    // nothing to wait for and no success to signal.
+                    if (!StartScheduler(typeSchedule.Value))
+                    {
+                        return;
+                    }
+
+                    // Blocks until a state change finds every executor stopped.
                     _waitPulse.Wait();
                 }
             }
@@ -86,7 +91,7 @@ namespace Scheduler.Activity
             HandleDone(true);
         }
 
-        private void StartScheduler(ScheduleExecutor schedule)
+        private bool StartScheduler(ScheduleExecutor schedule)
         {
             // Handlers are attached per start and only removed in HandleDone, so each executor is
             // subscribed once per run.
@@ -101,7 +106,8 @@ namespace Scheduler.Activity
                 schedule.Start(deviceUnderTestNetworkLayoutRoot);
                 _activityContent.SetCurrentStep(
                 Enum.GetName(
-                    typeof(SchedulerActivityStep), SchedulerActivityStep.ExecuteSchedule));
+                    typeof(SchedulerActivityStep), SchedulerActivityStep.RunSchedule));
+                return true;
             }
             catch (Exception e)
             {
@@ -111,10 +117,11 @@ namespace Scheduler.Activity
                 _activityContent.LastExitCode = ExitCode.ActivityFailed;
                 _activityContent.StepAndGuiMessage = new Tuple<string, string>(
                     Enum.GetName(
-                        typeof(SchedulerActivityStep), SchedulerActivityStep.ExecuteSchedule),
+                        typeof(SchedulerActivityStep), SchedulerActivityStep.RunSchedule),
                     Languages.Languages.PrefixWithErrorNumber(
                         Languages.Resources.ComponentStrings.Scheduler_Activity_ExecuteScheduleActivity_InvalidSchedulerFile));
                 HandleDone(false);
+                return false;
             }
         }
 

@@ -1,0 +1,28 @@
+namespace ActivitiesInterface
+{
+    /// <summary>
+    /// The outcome of a run, set by the activities on the content; the process exits with it.
+    /// </summary>
+    public enum ExitCode
+    {
+        Success = 0,
+        ActivityFailed,
+        GenericError,
+        UnknownError,
+        NoDeviceDetected,
+        PolicyError,
+        DatabaseFileMissing,
+        InvalidData,
+        WorkflowConfigIsNotProvided,
+        WorkflowConfigurationFileNotFound,
+        WorkflowConfigTemplateIsUsed,
+        WorkflowConfigInstallationFolderIsUsed,
+        WorkflowConfigMandatoryFieldsMissing,
+        WorkflowInvalidConfiguration,
+        DataLoggingNotSupportedWithMultiDeviceCfg,
+        ProjectFileValidation_LabelPrintingNotEnabled,
+        ProjectFileValidation_InvalidBatchSize,
+        CityTouchClientSerializeViewmodelsError,
+        ErrorCreatingCsvFile
+    }
+}

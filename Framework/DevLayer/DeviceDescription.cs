@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Serialization;
+using DeviceLayerInterface;
+
+namespace DevLayer
+{
+    /// <summary>
+    /// A supported device type: its identity and its data containers.
+    /// </summary>
+    public class DeviceDescription : IDevice
+    {
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The 12-digit product code.
+        /// </summary>
+        [XmlAttribute("TwelveNc")]
+        public string TwelveNc { get; set; }
+
+        /// <summary>
+        /// The version of the device type, "major.minor".
+        /// </summary>
+        [XmlAttribute("Version")]
+        public string Version { get; set; }
+
+        [XmlElement("DataContainer")]
+        public List<DataContainerDescription> DataContainers { get; set; } = new List<DataContainerDescription>();
+
+        public string DisplayName => Name;
+
+        /// <summary>
+        /// The data container of that name, or null.
+        /// </summary>
+        public DataContainerDescription FindDataContainer(string name)
+        {
+            return DataContainers.FirstOrDefault(d => d.Name == name);
+        }
+    }
+}

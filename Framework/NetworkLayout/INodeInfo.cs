@@ -1,0 +1,9 @@
+namespace NetworkLayout
+{
+    /// <summary>
+    /// What a node tells about the device at it.
+    /// </summary>
+    public interface INodeInfo
+    {
+    }
+}
