@@ -32,7 +32,7 @@ namespace WorkflowActivities
                 _userInputSkipped = true;
             }
 
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(AddSpecificLabelDataActivityStep), AddSpecificLabelDataActivityStep.ValidateInput));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(AddSpecificLabelDataActivityStep), AddSpecificLabelDataActivityStep.AddSpecificLabelData));
         }
 
         protected override void RunActivity()
@@ -45,7 +45,7 @@ namespace WorkflowActivities
 
                     // The secondary action cancels the workflow step instead of accepting the
                     // entered values.
-                    if (_activityContent.UserAction == UserActionType.SecondaryAction)
+                    if (_activityContent.UserAction == UserAction.Cancel)
                     {
                         InvokeDone(new CancelPurpose());
                         return;

@@ -28,7 +28,7 @@ namespace WorkflowActivities
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(GenerateLabelImageActivityStep), GenerateLabelImageActivityStep.ValidateInput));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(GenerateLabelImageActivityStep), GenerateLabelImageActivityStep.GenerateLabelImage));
         }
 
         protected override void RunActivity()
@@ -57,7 +57,7 @@ namespace WorkflowActivities
                 {
                     InvokeLoggableEvent(ComponentStrings.GenerateLabelImageActivity_LabelCannotBeCreated, LoggableEventArgs.Levels.Error);
 
-                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(GenerateLabelImageActivityStep), GenerateLabelImageActivityStep.FinishAsUnsuccessful), ((int)ErrorCode.LabelImageCouldNotBeCreated).ToString());
+                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(GenerateLabelImageActivityStep), GenerateLabelImageActivityStep.LabelCreationError), ((int)ErrorCode.LabelImageCouldNotBeCreated).ToString());
                     FinishAsUnsuccessful();
 
                     return;

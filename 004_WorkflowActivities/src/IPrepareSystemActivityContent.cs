@@ -97,6 +97,11 @@ namespace WorkflowActivities
         bool LabelPrintingPrintVersion { get; set; }
         bool LabelPrintingPrintQrCode { get; set; }
 
+        /// <summary>
+        /// Passed to the NFC communication module when the protocols are registered.
+        /// </summary>
+        bool IsDebugMode { get; }
+
         void SetCurrentStep(string step);
     }
 }

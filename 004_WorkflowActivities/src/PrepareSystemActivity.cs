@@ -32,7 +32,7 @@ namespace WorkflowActivities
 
 		protected override void ResetActivity()
 		{
-			_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PrepareSystemView));
+			_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PrepareSystem));
 		}
 
 		protected override void RunActivity()
@@ -92,7 +92,7 @@ namespace WorkflowActivities
 				// If the communication type is neither Dali nor Nfc, the interface selection view
 				// is shown. isStepCompletedSuccessfully stays false, so after any user interaction
 				// the flow still ends in the device-not-found failure below.
-				_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.InterfaceSelectionView));
+				_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ProtocolSettings));
 
 				if (WaitForUserInput)
 				{
@@ -111,7 +111,7 @@ namespace WorkflowActivities
 			if (isStepCompletedSuccessfully == false)
 			{
 				InvokeLoggableEvent(Strings.LocalizedText23028, LoggableEventArgs.Levels.Info);
-				_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.DeviceNotFoundView));
+				_activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.SystemError));
 				_activityContent.LastExitCode = ExitCode.NoDeviceDetected;
 				if (WaitForUserInput)
 				{
@@ -139,7 +139,7 @@ namespace WorkflowActivities
                 SendCommunitionCommand(commLayer);
             }
 
-			if (_activityContent.ApplicationProfile == ApplicationProfile.Advanced)
+			if (_activityContent.ApplicationProfile == Storage.WorkflowProfile.WorkflowGui)
 			{
                 // In the Advanced profile, a failure to load the preferences file stops the flow
                 // before the configuration source choice is evaluated.
@@ -152,7 +152,7 @@ namespace WorkflowActivities
             // The Advanced profile needs exactly one configuration source: either the workflow
             // config file or local preferences. If both are set, or neither is, both flags are
             // cleared and the run fails.
-            if (_activityContent.ApplicationProfile == ApplicationProfile.Advanced
+            if (_activityContent.ApplicationProfile == Storage.WorkflowProfile.WorkflowGui
                 && _activityContent.UseWorkflowConfigFile == _activityContent.UseLocalPreferences)
             {
                 _activityContent.UseWorkflowConfigFile = false;
@@ -163,8 +163,8 @@ namespace WorkflowActivities
 
             // The Basic profile validates the workflow configuration only when no scheduler file
             // is set.
-            bool checkWorkflowConfiguration = _activityContent.ApplicationProfile == ApplicationProfile.Advanced
-                || (_activityContent.ApplicationProfile == ApplicationProfile.Basic
+            bool checkWorkflowConfiguration = _activityContent.ApplicationProfile == Storage.WorkflowProfile.WorkflowGui
+                || (_activityContent.ApplicationProfile == Storage.WorkflowProfile.WorkflowCli
                 && string.IsNullOrEmpty(_activityContent.SchedulerFileLocation));
 
             if (checkWorkflowConfiguration)
@@ -218,10 +218,10 @@ namespace WorkflowActivities
                 {
                     // The error message from the configuration is shown as it is, without the
                     // error number prefix that DisplayErrorMessageAndExit adds.
-                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView), _activityContent.WorkflowConfiguration.ErrorMessage);
+                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError), _activityContent.WorkflowConfiguration.ErrorMessage);
                     FinishAsUnsuccessful();
                     _activityContent.LastExitCode = ExitCode.WorkflowInvalidConfiguration;
-                    _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView));
+                    _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError));
                     return;        
                 }
             }
@@ -230,8 +230,8 @@ namespace WorkflowActivities
             // flag is read from WorkflowConfiguration in every case.
             if (_activityContent.DataLoggingEnabled && _activityContent.WorkflowConfiguration.MultipleDeviceConfiguring)
             {
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView), WorkflowStrings.PrepareSystemView_DataLoggingNotSupportedWithMultiDevice.PrefixWithErrorNumber());
-                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView));
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError), WorkflowStrings.PrepareSystemView_DataLoggingNotSupportedWithMultiDevice.PrefixWithErrorNumber());
+                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError));
                 _activityContent.LastExitCode = ExitCode.DataLoggingNotSupportedWithMultiDeviceCfg;
                 if (WaitForUserInput)
                 {
@@ -255,8 +255,8 @@ namespace WorkflowActivities
             if (algorithmsFound == false)
             {
                 InvokeLoggableEvent(Languages.Resources.ActivitiesStrings.PrepareSystemActivity_PolicyError.GetEnglishResourceTextFromResource(), LoggableEventArgs.Levels.Info);
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PolicyErrorView), WorkflowStrings.PolicyErrorView_PolicyError.PrefixWithErrorNumber());
-                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PolicyErrorView));
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PolicyError), WorkflowStrings.PolicyErrorView_PolicyError.PrefixWithErrorNumber());
+                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.PolicyError));
                 _activityContent.LastExitCode = ExitCode.PolicyError;
             }
 
@@ -274,8 +274,8 @@ namespace WorkflowActivities
             if (isDatabaseExists == false)
             {
                 InvokeLoggableEvent(Strings.LocalizedText21126, LoggableEventArgs.Levels.Info);
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.DatabaseErrorView), WorkflowStrings.DatabaseErrorView_DatabaseError.PrefixWithErrorNumber());
-                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.DatabaseErrorView));
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.DatabaseError), WorkflowStrings.DatabaseErrorView_DatabaseError.PrefixWithErrorNumber());
+                _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.DatabaseError));
                 _activityContent.LastExitCode = ExitCode.DatabaseFileMissing;
             }
 
@@ -326,7 +326,7 @@ namespace WorkflowActivities
 
             var workflowConfigValues = $@"{Strings.LocalizedText21399}{Environment.NewLine}{workflowConfigSource}" +
                 $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText21297, _activityContent.WorkflowConfiguration.CheckDeviceModel)}" +
-                $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText23273, _activityContent.WorkflowConfiguration.CheckDeviceModel)}"  +
+                $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText23273, _activityContent.WorkflowConfiguration.WriteAndVerify)}"  +
                 $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText21164, _activityContent.WorkflowConfiguration.IdentifyAlways)}" +
                 $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText21139, _activityContent.WorkflowConfiguration.MultipleDeviceConfiguring)}" +
                 $@"{Environment.NewLine}{string.Format("{0}: {1}", Strings.LocalizedText21450, _activityContent.WorkflowConfiguration.CheckDevicePresent)}" +
@@ -372,8 +372,8 @@ namespace WorkflowActivities
 
         private void ShowReadingFeaturesConfiguration()
         {
-            var featureFilesConfig = $@"{Strings.LocalizedText20718}: {Environment.NewLine}{(_activityContent.FeatureFileSelectionMode == FeatureFileSelectionMode.Enabled ? Strings.LocalizedText21986 : Strings.LocalizedText21832)}";
-            if (_activityContent.FeatureFileSelectionMode == FeatureFileSelectionMode.Enabled)
+            var featureFilesConfig = $@"{Strings.LocalizedText20718}: {Environment.NewLine}{(_activityContent.FeatureFileSelectionMode == Storage.FeatureFileSelectionMode.Barcode ? Strings.LocalizedText21986 : Strings.LocalizedText21832)}";
+            if (_activityContent.FeatureFileSelectionMode == Storage.FeatureFileSelectionMode.Barcode)
             {
                 featureFilesConfig += $@"{Environment.NewLine}{Strings.LocalizedText21532}: {Environment.NewLine}{_activityContent.BarcodeReadingFeaturesFilesLocation}";
             }
@@ -404,10 +404,10 @@ namespace WorkflowActivities
         /// </summary>
         private void DisplayErrorMessageAndExit(string errorMessage, ExitCode exitCode)
         {
-            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView), errorMessage.PrefixWithErrorNumber());
+            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError), errorMessage.PrefixWithErrorNumber());
             _activityContent.LastExitCode = exitCode;
             FinishAsUnsuccessful();
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigurationErrorView));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError));
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace WorkflowActivities
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(PrintingActivityStep), PrintingActivityStep.Idle));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(PrintingActivityStep), PrintingActivityStep.Printing));
         }
 
         protected override void RunActivity()
@@ -82,7 +82,7 @@ namespace WorkflowActivities
 
                 // Sets the failure step and GUI message before the retry prompt, so the operator
                 // sees why printing failed.
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrintingActivityStep), PrintingActivityStep.PrintingFailed), StepCodes.ss(23).ToString());
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrintingActivityStep), PrintingActivityStep.PrintingError), StepCodes.ss(23).ToString());
 
                 HandlePrintFailure();
             }

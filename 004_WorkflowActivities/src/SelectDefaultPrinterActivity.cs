@@ -38,7 +38,7 @@ namespace WorkflowActivities
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(SelectDefaultPrinterStep), SelectDefaultPrinterStep.Idle));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(SelectDefaultPrinterStep), SelectDefaultPrinterStep.SelectDefaultPrinter));
         }
 
         protected override void RunActivity()
@@ -56,10 +56,10 @@ namespace WorkflowActivities
             _activityContent.LabelPrintingSelectedPrinter = PrinterModule.PrinterUtility.DefaultPrinterName();
 
             // A match with this resource string is treated as "no printer found", giving the
-            // NoPrinterFound step and an unsuccessful finish.
+            // SelectDefaultPrinterError step and an unsuccessful finish.
             if (_activityContent.LabelPrintingSelectedPrinter == ResourceKeyLookup.sp(20604))
             {
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(SelectDefaultPrinterStep), SelectDefaultPrinterStep.NoPrinterFound), StepCodes.ss(24).ToString());
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(SelectDefaultPrinterStep), SelectDefaultPrinterStep.SelectDefaultPrinterError), StepCodes.ss(24).ToString());
 
                 FinishAsUnsuccessful();
 

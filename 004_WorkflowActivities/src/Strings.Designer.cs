@@ -634,5 +634,23 @@ namespace WorkflowActivities {
                 return ResourceManager.GetString(ResourceKeyLookup.sp(23273), resourceCulture);
             }
         }
+        
+        internal static string GetDevicePropertiesInfo {
+            get {
+                return ResourceManager.GetString("GetDevicePropertiesInfo", resourceCulture);
+            }
+        }
+        
+        internal static string NotFound {
+            get {
+                return ResourceManager.GetString("NotFound", resourceCulture);
+            }
+        }
+        
+        internal static string DataLoggingActivityName {
+            get {
+                return ResourceManager.GetString("DataLoggingActivityName", resourceCulture);
+            }
+        }
     }
 }

@@ -39,7 +39,7 @@ namespace WorkflowActivities
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(ValidateDirectPrinterActivityStep), ValidateDirectPrinterActivityStep.Idle));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(ValidateDirectPrinterActivityStep), ValidateDirectPrinterActivityStep.ValidateDirectPrinter));
         }
 
         protected override void RunActivity()
@@ -58,10 +58,10 @@ namespace WorkflowActivities
 
             if (!PrinterModule.PrinterUtility.PrinterIsConnected(printer))
             {
-                // The error is logged and the PrinterNotConnected step and GUI message are set
+                // The error is logged and the PrinterError step and GUI message are set
                 // before finishing unsuccessfully, so both the log and the GUI show the cause.
                 InvokeLoggableEvent(ComponentStrings.ValidateDirectPrinterActivity_PrinterIsNoLongerConnected, LoggableEventArgs.Levels.Error);
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(ValidateDirectPrinterActivityStep), ValidateDirectPrinterActivityStep.PrinterNotConnected), StepCodes.ss(25).ToString());
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(ValidateDirectPrinterActivityStep), ValidateDirectPrinterActivityStep.PrinterError), StepCodes.ss(25).ToString());
                 FinishAsUnsuccessful();
 
                 return;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using CommLayerInterface;
 using NetworkLayout;
@@ -5,10 +6,24 @@ using NetworkLayout;
 namespace CommLayer
 {
     /// <summary>
-    /// A protocol as the communication manager drives it.
+    /// A protocol as the communication manager drives it, over its interface hardware.
     /// </summary>
     internal abstract class CommunicationLayer : ICommunicationLayer
     {
+        private CommunicationSetting _settings;
+
+        protected CommunicationLayer(ICommHandler handler)
+        {
+            Handler = handler;
+        }
+
+        protected ICommHandler Handler { get; }
+
+        /// <summary>
+        /// The oldest interface firmware the protocol works with.
+        /// </summary>
+        protected abstract Version MinimumFirmwareVersion { get; }
+
         public abstract Commands GetCommands();
 
         public abstract IEnumerable<string> DeviceAddresses();
@@ -22,5 +37,30 @@ namespace CommLayer
         /// Sends the commands to the node; returns the result and the bytes answered.
         /// </summary>
         internal abstract Result Transmit(NetworkNode node, int[] cmdIds, byte[] data, out byte[] answers);
+
+        public ConnectionResult Connect()
+        {
+            return Version.Parse(GetVersion()) < MinimumFirmwareVersion ? ConnectionResult.IncorrectFirmware : ConnectionResult.OK;
+        }
+
+        public string GetVersion()
+        {
+            return Handler.FirmwareVersion;
+        }
+
+        public CommunicationSetting GetCommunicationSettings()
+        {
+            return _settings ?? Handler.Settings;
+        }
+
+        public void SetCommunicationSettings(CommunicationSetting settings)
+        {
+            _settings = settings;
+        }
+
+        public void SendControlCommand(int command, byte[] data)
+        {
+            Handler.SendControlCommand(command, data);
+        }
     }
 }

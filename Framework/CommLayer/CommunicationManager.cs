@@ -35,7 +35,7 @@ namespace CommLayer
                 throw new ArgumentNullException(nameof(handler));
             }
 
-            if (commType != CommType.Dali)
+            if (commType != CommType.Dali && commType != CommType.Nfc)
             {
                 throw new ArgumentException(commType.ToString(), nameof(commType));
             }
@@ -47,7 +47,10 @@ namespace CommLayer
 
             lock (_bus)
             {
-                _layers[commType] = new DaliCommunicationLayer(commType, handler, address, DaliCommands.Load());
+                // The NFC reader reaches the one device in its field, so it takes no address.
+                _layers[commType] = commType == CommType.Nfc
+                    ? (CommunicationLayer)new NfcCommunicationLayer(handler, NfcCommands.Load())
+                    : new DaliCommunicationLayer(commType, handler, address, DaliCommands.Load());
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using CommLayerInterface;
@@ -15,12 +16,11 @@ namespace CommLayer
         private const int MAX_SHORT_ADDRESS = 63;
         private const byte BROADCAST_COMMAND = 0xFF;
 
-        private readonly ICommHandler _handler;
         private readonly Commands _commands;
 
         public DaliCommunicationLayer(CommType commType, ICommHandler handler, byte? address, Commands commands)
+            : base(handler)
         {
-            _handler = handler;
             _commands = commands;
             var rootAddress = address.HasValue
                 ? new NetworkAddress(AddressType.ShortAddress, address.Value)
@@ -29,6 +29,8 @@ namespace CommLayer
         }
 
         internal override NetworkTree Layout { get; }
+
+        protected override Version MinimumFirmwareVersion { get; } = new Version(2, 0);
 
         public override Commands GetCommands()
         {
@@ -89,7 +91,7 @@ namespace CommLayer
                 }
 
                 byte[] answer;
-                var sent = _handler.Send(frame, out answer);
+                var sent = Handler.Send(frame, out answer);
                 if (sent != Result.OK)
                 {
                     answers = answered.ToArray();

@@ -25,9 +25,9 @@ namespace CommLayer
         ICommunicationLayer GetCurrentCommunicationLayer { get; }
 
         /// <summary>
-        /// Registers a protocol over its interface hardware; address is the short address of the
-        /// device to talk to (null: every device on the bus). Throws ArgumentException when the
-        /// protocol cannot be set up.
+        /// Registers a protocol (Dali or Nfc) over its interface hardware; address is the DALI short
+        /// address of the device to talk to (null: every device on the bus). Throws
+        /// ArgumentException when the protocol cannot be set up.
         /// </summary>
         void InitProtocol(CommType commType, ICommHandler handler, byte? address = null);
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -23,13 +24,21 @@ namespace CommLayerInterface
         /// </summary>
         public static Commands Load(string path)
         {
+            return Parse(File.ReadAllLines(path));
+        }
+
+        /// <summary>
+        /// Reads the lines of a commands file.
+        /// </summary>
+        public static Commands Parse(IEnumerable<string> lines)
+        {
             var table = new DataTable("Commands");
             table.Columns.Add("CMD_ID", typeof(int));
             table.Columns.Add("CMD_NAME", typeof(string));
             table.Columns.Add("CMD_TYPE", typeof(string));
             table.PrimaryKey = new[] { table.Columns["CMD_ID"] };
 
-            foreach (var line in File.ReadAllLines(path).Skip(1))
+            foreach (var line in lines.Skip(1))
             {
                 if (line.Trim().Length == 0)
                 {

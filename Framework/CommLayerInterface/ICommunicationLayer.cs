@@ -16,5 +16,30 @@ namespace CommLayerInterface
         /// The addresses of the devices that answer on the bus.
         /// </summary>
         IEnumerable<string> DeviceAddresses();
+
+        /// <summary>
+        /// Checks that the interface runs a firmware the protocol works with.
+        /// </summary>
+        ConnectionResult Connect();
+
+        /// <summary>
+        /// The firmware version of the interface, "major.minor".
+        /// </summary>
+        string GetVersion();
+
+        /// <summary>
+        /// The interfaces and ports to choose from, or the choice set last.
+        /// </summary>
+        CommunicationSetting GetCommunicationSettings();
+
+        /// <summary>
+        /// Keeps the settings with the interface and port chosen in them.
+        /// </summary>
+        void SetCommunicationSettings(CommunicationSetting settings);
+
+        /// <summary>
+        /// Sends a command to the interface itself, not to the devices behind it.
+        /// </summary>
+        void SendControlCommand(int command, byte[] data);
     }
 }

@@ -1,14 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using DeviceLayerInterface;
 
 namespace DevLayer
 {
     /// <summary>
     /// A supported device type: its identity and its data containers.
     /// </summary>
-    public class DeviceDescription : IDevice
+    public class DeviceDescription
     {
         [XmlAttribute("Name")]
         public string Name { get; set; }
@@ -25,10 +24,14 @@ namespace DevLayer
         [XmlAttribute("Version")]
         public string Version { get; set; }
 
+        /// <summary>
+        /// What the type is known to do, or null.
+        /// </summary>
+        [XmlElement("Properties")]
+        public DeviceProperties Properties { get; set; }
+
         [XmlElement("DataContainer")]
         public List<DataContainerDescription> DataContainers { get; set; } = new List<DataContainerDescription>();
-
-        public string DisplayName => Name;
 
         /// <summary>
         /// The data container of that name, or null.

@@ -9,15 +9,12 @@ using NetworkLayout;
 namespace DevLayer
 {
     /// <summary>
-    /// Reads and writes data container fields with the DALI memory bank commands: DTR1 selects the
-    /// bank, DTR0 the offset, and each read or write of a memory location moves DTR0 on by one.
-    /// The device's type, and so where its fields sit, is read from its identification first.
+    /// Reads and writes data container fields with the memory bank transactions of the node's
+    /// protocol (DALI or NFC). The device's type, and so where its fields sit, is read from its
+    /// identification first.
     /// </summary>
     internal class MemBankLoader : IMemBankLoader
     {
-        private const byte UNLOCK = 0x55;
-        private const byte LOCK_BYTE_OFFSET = 2;
-
         private readonly ICommunicationManager _communicationManager;
         private readonly DeviceDatabase _database;
         private readonly DeviceLayer _deviceLayer;
@@ -65,11 +62,9 @@ namespace DevLayer
                 return Result.FAIL_INVALID_ARG;
             }
 
-            // Unlock the bank, then write the field; the device answers every byte it wrote.
-            var cmdIds = new[] { DaliCommands.ENABLE_WRITE_MEMORY, DaliCommands.DTR1, DaliCommands.DTR0, DaliCommands.WRITE_MEMORY_LOCATION, DaliCommands.DTR0 }
-                .Concat(Enumerable.Repeat(DaliCommands.WRITE_MEMORY_LOCATION, data.Length)).ToArray();
-            var written = new[] { UNLOCK }.Concat(data).ToArray();
-            var frameData = new[] { (byte)bank, LOCK_BYTE_OFFSET, UNLOCK, (byte)location.Offset }.Concat(data).ToArray();
+            byte[] frameData;
+            byte[] written;
+            var cmdIds = MemoryBankCommands.Write(node.Type, bank, location.Offset, data, out frameData, out written);
 
             var response = Send(node, cmdIds, frameData, null);
             if (response.Result != Result.OK)
@@ -125,7 +120,7 @@ namespace DevLayer
             var device = _database.FindDevice(number.ToString("D12"), string.Join(".", version.Data));
             if (device != null)
             {
-                _deviceLayer.SelectedDevice = device;
+                _deviceLayer.SelectedDevice = new Device(device, node);
             }
 
             return device;
@@ -133,9 +128,9 @@ namespace DevLayer
 
         private CommunicationMessage Read(NetworkNode node, int bank, int offset, int size, Action<int> onTxId)
         {
-            var cmdIds = new[] { DaliCommands.DTR1, DaliCommands.DTR0 }
-                .Concat(Enumerable.Repeat(DaliCommands.READ_MEMORY_LOCATION, size)).ToArray();
-            return Send(node, cmdIds, new[] { (byte)bank, (byte)offset }, onTxId);
+            byte[] data;
+            var cmdIds = MemoryBankCommands.Read(node.Type, bank, offset, size, out data);
+            return Send(node, cmdIds, data, onTxId);
         }
 
         /// <summary>

@@ -13,5 +13,15 @@ namespace Languages
         {
             return text;
         }
+
+        /// <summary>
+        /// Gives the English text of a resource text, for logs that are read in English whatever
+        /// the user's language. The resource sets of this build are English only, so the text is
+        /// already English.
+        /// </summary>
+        public static string GetEnglishResourceTextFromResource(this string text)
+        {
+            return text;
+        }
     }
 }

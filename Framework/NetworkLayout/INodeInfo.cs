@@ -5,5 +5,12 @@ namespace NetworkLayout
     /// </summary>
     public interface INodeInfo
     {
+        string GetDisplayableDeviceIdentifier();
+
+        string GetDisplayableTwelveNumberedCode();
+
+        string GetDisplayableFirmwareVersion();
+
+        string GetDisplayableHardwareVersion();
     }
 }

@@ -5,7 +5,7 @@ namespace NetworkLayout
     /// <summary>
     /// A device, or a set of devices, that a transaction is sent to.
     /// </summary>
-    public class NetworkNode
+    public class NetworkNode : INode
     {
         public NetworkNode(CommType type, NetworkAddress address)
         {
@@ -14,7 +14,8 @@ namespace NetworkLayout
         }
 
         /// <summary>
-        /// Copies the node, so the copy's address can change without touching the original.
+        /// Copies the node's place, so the copy's address and info can change without touching the
+        /// original.
         /// </summary>
         public NetworkNode(NetworkNode node)
             : this(node.Type, node.Address)
@@ -27,5 +28,7 @@ namespace NetworkLayout
         public CommType Type { get; }
 
         public NetworkAddress Address { get; set; }
+
+        public INodeInfo NodeInfo { get; set; }
     }
 }

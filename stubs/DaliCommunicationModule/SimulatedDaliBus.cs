@@ -1,7 +1,9 @@
 // Stand-in for a DALI bus with drivers on it (hardware). Its drivers are kept in an XML file (path
 // from the environment variable SIMULATED_DEVICES, default simulated-devices.xml in the working
 // folder), created with one default driver when missing and written again whenever a frame
-// changes a driver, so a later run finds what an earlier one wrote.
+// changes a driver, so a later run finds what an earlier one wrote. The same file keeps, as
+// NfcDriver, the driver lying on the simulated NFC reader (stubs/NfcCommunication); each writer
+// replaces only its own part of the file.
 
 using System;
 using System.Collections.Generic;
@@ -24,6 +26,12 @@ namespace DaliCommunicationModule
 
         [XmlElement("Driver")]
         public List<SimulatedDriver> Drivers { get; set; } = new List<SimulatedDriver>();
+
+        /// <summary>
+        /// The driver on the NFC reader; it is not on the bus.
+        /// </summary>
+        [XmlElement("NfcDriver")]
+        public SimulatedDriver NfcDriver { get; set; }
 
         public static string FilePath =>
             Environment.GetEnvironmentVariable(PATH_VARIABLE) is string path && path.Length > 0
@@ -86,12 +94,32 @@ namespace DaliCommunicationModule
             return answers;
         }
 
+        /// <summary>
+        /// Reads the file as it is now (empty when missing), lets change alter it and writes it.
+        /// </summary>
+        internal static void Update(string path, Action<SimulatedDaliBus> change)
+        {
+            var serializer = new XmlSerializer(typeof(SimulatedDaliBus));
+            var devices = new SimulatedDaliBus();
+            if (File.Exists(path))
+            {
+                using (var stream = File.OpenRead(path))
+                {
+                    devices = (SimulatedDaliBus)serializer.Deserialize(stream);
+                }
+            }
+
+            change(devices);
+            using (var stream = File.Create(path))
+            {
+                serializer.Serialize(stream, devices);
+            }
+        }
+
         private void Save()
         {
-            using (var stream = File.Create(_path))
-            {
-                new XmlSerializer(typeof(SimulatedDaliBus)).Serialize(stream, this);
-            }
+            // The NFC reader may have changed its driver in the file since this bus was read.
+            Update(_path, devices => devices.Drivers = Drivers);
         }
     }
 }

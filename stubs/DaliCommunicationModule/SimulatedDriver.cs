@@ -1,10 +1,11 @@
-// Stand-in for a DALI LED driver (hardware). It answers the forward frames of the DALI commands
-// in the commands table from its state: queries answer from it, commands change it. Memory bank
-// 0 holds its identity (read only), bank 2 its security: the access level (3), the password entry
-// (4-7, a matching password raises the access level to OEM) and the OEM write protection flag (8,
-// writable at OEM level); while that flag is set, bank 1 can only be written at OEM level. Other
-// banks are kept as bytes. A bank from 1 on is written only after ENABLE WRITE MEMORY and while
-// its lock byte (2) holds 0x55.
+// Stand-in for an LED driver (hardware) on a DALI bus or an NFC reader. It answers the forward
+// frames of the DALI commands in the commands table from its state: queries answer from it,
+// commands change it. Memory bank 0 holds its identity (read only), bank 2 its security: the
+// access level (3), the password entry (4-7, a matching password raises the access level to OEM)
+// and the OEM write protection flag (8, writable at OEM level); while that flag is set, bank 1 can
+// only be written at OEM level. Other banks are kept as bytes. Over DALI a bank from 1 on is
+// written only after ENABLE WRITE MEMORY and while its lock byte (2) holds 0x55; an NFC reader
+// reads and writes the banks directly (ReadMemory, WriteMemory).
 
 using System;
 using System.Collections.Generic;
@@ -303,22 +304,75 @@ namespace DaliCommunicationModule
                 return value;
             }
 
-            if (lockByte != UNLOCKED || location < LOCK_BYTE)
+            if (lockByte != UNLOCKED)
             {
                 return null;
             }
 
-            if (Dtr1 == SECURITY_BANK)
+            return Store(Dtr1, location, value);
+        }
+
+        /// <summary>
+        /// Reads length bytes of a bank from offset on, as an NFC reader reads the memory; null
+        /// when the bank does not reach that far.
+        /// </summary>
+        public byte[] ReadMemory(int bankNumber, int offset, int length)
+        {
+            var bank = GetBank(bankNumber);
+            if (bank == null || offset + length > bank.Length)
+            {
+                return null;
+            }
+
+            return bank.Skip(offset).Take(length).ToArray();
+        }
+
+        /// <summary>
+        /// Writes bytes into a bank from offset on, as an NFC reader writes the memory: without
+        /// write enabling or lock byte, but under the same rules of the read-only bank 0, the
+        /// security bank and the OEM write protection. Returns the bytes written, up to the first
+        /// one refused.
+        /// </summary>
+        public byte[] WriteMemory(int bankNumber, int offset, byte[] data)
+        {
+            var written = new List<byte>();
+            foreach (var value in data)
+            {
+                var bank = GetBank(bankNumber);
+                var location = offset + written.Count;
+                if (bank == null || location >= bank.Length || Store(bankNumber, location, value) == null)
+                {
+                    break;
+                }
+
+                written.Add(value);
+            }
+
+            return written.ToArray();
+        }
+
+        /// <summary>
+        /// Stores a byte after the lock byte of a writable bank, where the security allows it;
+        /// answers the byte when stored.
+        /// </summary>
+        private byte? Store(int bankNumber, int location, byte value)
+        {
+            if (bankNumber == 0 || location <= LOCK_BYTE)
+            {
+                return null;
+            }
+
+            if (bankNumber == SECURITY_BANK)
             {
                 return WriteSecurity(location, value);
             }
 
-            if (Dtr1 == OEM_BANK && OemWriteProtected && AccessLevel < OEM_ACCESS_LEVEL)
+            if (bankNumber == OEM_BANK && OemWriteProtected && AccessLevel < OEM_ACCESS_LEVEL)
             {
                 return null;
             }
 
-            MemoryBanks.First(b => b.Number == Dtr1).Data[location] = value;
+            MemoryBanks.First(b => b.Number == bankNumber).Data[location] = value;
             return value;
         }
 

@@ -2,9 +2,7 @@ using ActivitiesInterface;
 using DatabaseHandler;
 using CommLayer;
 using CommLayer.InterfaceProxy;
-using CommLayerInterface.Services;
 using FeaturesHandler;
-using DeviceLayer;
 using DeviceLayerInterface;
 using WorkflowDataHandler;
 
@@ -24,7 +22,7 @@ namespace WorkflowActivities.Generic
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(System.Enum.GetName(typeof(GetDevicePropertiesActivityStep), GetDevicePropertiesActivityStep.ReadingDeviceNodeInfo));
+            _activityContent.SetCurrentStep(System.Enum.GetName(typeof(GetDevicePropertiesActivityStep), GetDevicePropertiesActivityStep.GetDeviceProperties));
         }
 
         protected override void RunActivity()

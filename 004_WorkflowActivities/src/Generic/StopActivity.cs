@@ -21,7 +21,7 @@ namespace WorkflowActivities.Generic
 
         protected override void RunActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(StopActivityStep), StopActivityStep.StoppingCommunicationServices));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(StopActivityStep), StopActivityStep.Stop));
             // Communication may never have been set up, so a missing manager is skipped rather
             // than stopped.
             _activityContent.CommunicationManager?.StopServices();

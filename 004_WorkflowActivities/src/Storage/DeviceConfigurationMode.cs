@@ -8,6 +8,12 @@ namespace WorkflowActivities.Storage
     {
         Unlimited,
         BatchSize,
-        SingleShot
+        SingleShot,
+
+        // Modes the state machine factories trim or rewire their graphs for.
+        Advanced,
+        Configuration,
+        Disabled,
+        DirectPrinting
     }
 }

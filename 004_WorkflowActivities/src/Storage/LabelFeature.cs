@@ -9,6 +9,11 @@ namespace WorkflowActivities.Storage
 
         Feature1,
 
-        Feature2
+        Feature2,
+
+        // Feature kinds a label slot can show: the AOC value or the 1-10 V minimum dim level.
+        Aoc,
+
+        Dali1To10
     };
 }

@@ -12,7 +12,6 @@ using FeaturesHandler.Activity;
 using FeaturesHandler.FileHandler;
 using FeaturesHandler.MasterFeatureHandler;
 using Languages;
-using LabelModule;
 using NetworkLayout;
 using Scheduler;
 using Scheduler.Activity;
@@ -334,7 +333,7 @@ namespace WorkflowActivities.Storage
         /// This value is set and reset in the begin-/finish batch activities where in the batchmode feature dataset 
         /// is supposed to be downloaded until a true has been transferred. This is specific for batchmode
         /// </summary>
-        public bool FirstTimeOrBatchCanceled { get =>  (this.ConfigurationMode == DeviceConfigurationMode.BatchMode) ? _firstTimeOrBatchCanceled : false;  set => _firstTimeOrBatchCanceled = value; }
+        public bool FirstTimeOrBatchCanceled { get =>  (this.ConfigurationMode == DeviceConfigurationMode.BatchSize) ? _firstTimeOrBatchCanceled : false;  set => _firstTimeOrBatchCanceled = value; }
 
         /// <summary>
         /// This object is populated by the RecoverConfiguration activity. It then used by all feature dataset read/write activities
@@ -1063,6 +1062,11 @@ namespace WorkflowActivities.Storage
         /// Only Read - Used UI ( to enable/disable) and Activity logic to decide scenarios
         /// </summary>
         public bool? LunaTonePrerequisitesAreInstalled { get; set; }
+
+        /// <summary>
+        /// Runs the communication modules in debug mode
+        /// </summary>
+        public bool IsDebugMode { get; set; }
 
         #region Methods
 

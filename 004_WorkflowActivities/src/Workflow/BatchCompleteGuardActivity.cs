@@ -48,7 +48,7 @@ namespace WorkflowActivities.Workflow
 		/// </summary>
 		protected override void RunActivity()
 		{
-			InvokeLoggableEvent(string.Format(Languages.Languages.GetEnglishResourceTextFromResource(Languages.Resources.ComponentStrings.WorkflowCore_Activity_BatchCompleteGuardActivity_BatchProgressLogMessage), Strings.LocalizedText22282, _activityContent.BatchProgress, _activityContent.BatchSize), LoggableEventArgs.Levels.Information);
+			InvokeLoggableEvent(string.Format(Languages.Languages.GetEnglishResourceTextFromResource(Languages.Resources.ComponentStrings.WorkflowCore_Activity_BatchCompleteGuardActivity_BatchProgressLogMessage), Strings.LocalizedText22282, _activityContent.BatchProgress, _activityContent.BatchSize), LoggableEventArgs.Levels.Info);
 
 			// Exact equality only, so a progress already past the batch size takes the plain
 			// success path, as does a batch size of zero with progress above zero.

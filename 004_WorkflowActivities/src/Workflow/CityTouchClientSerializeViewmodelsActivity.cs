@@ -43,7 +43,7 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(CityTouchClientSerializeViewmodelsActivityStep), CityTouchClientSerializeViewmodelsActivityStep.Nothing));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(CityTouchClientSerializeViewmodelsActivityStep), CityTouchClientSerializeViewmodelsActivityStep.CityTouchClientSerializeViewModelData));
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace WorkflowActivities.Workflow
             // Exit code and step message are set before any wait, so the GUI can show the error
             // while the user decides.
             _activityContent.LastExitCode = exitCode;
-            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(CityTouchClientSerializeViewmodelsActivityStep), CityTouchClientSerializeViewmodelsActivityStep.Error), message);
+            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(CityTouchClientSerializeViewmodelsActivityStep), CityTouchClientSerializeViewmodelsActivityStep.CityTouchClientSerializationError), message);
 
             // Should we wait for user?
             if (WaitForUserInput)

@@ -43,7 +43,7 @@ namespace WorkflowActivities.Workflow
 		
 		protected override void ResetActivity()
 		{
-			_configureBatchActivityContent.SetCurrentStep(Enum.GetName(typeof(ConfigureBatchActivityStep), ConfigureBatchActivityStep.Nothing));
+			_configureBatchActivityContent.SetCurrentStep(Enum.GetName(typeof(ConfigureBatchActivityStep), ConfigureBatchActivityStep.EnterBatchSize));
 
 			// Reset user input action flags
 			_userInputSkipped = false;

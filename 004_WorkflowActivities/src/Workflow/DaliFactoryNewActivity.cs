@@ -43,7 +43,7 @@ namespace WorkflowActivities.Workflow
 
 		protected override void ResetActivity()
 		{
-			_activityContent.SetCurrentStep(Enum.GetName(typeof(DaliFactoryNewActivityStep), DaliFactoryNewActivityStep.Nothing));
+			_activityContent.SetCurrentStep(Enum.GetName(typeof(DaliFactoryNewActivityStep), DaliFactoryNewActivityStep.DaliFactoryNew));
 		}
 
 		protected override void RunActivity()
@@ -75,9 +75,9 @@ namespace WorkflowActivities.Workflow
 			_daliDiscoverProxy.CompleteResetDone -= Completereset_Done;
 			if (e.Success == false)
 			{
-				// The failure is always reported against the Nothing step, with an unknown-error
+				// The failure is always reported against the DaliFactoryNew step, with an unknown-error
 				// exit code.
-				Fail(DaliFactoryNewActivityStep.Nothing, ExitCode.UnknownError,
+				Fail(DaliFactoryNewActivityStep.DaliFactoryNew, ExitCode.UnknownError,
 					Languages.Languages.PrefixWithErrorNumber(Languages.Resources.ComponentStrings.WorkflowCore_Activity_DaliFactoryNewActivity_ResetFailure));
 			}
 			else

@@ -15,7 +15,7 @@ namespace WorkflowActivities.Workflow
 
         public override string Name => Strings.LocalizedText21825;
 
-        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(DoneAndConnectNextDeviceActivityStep), DoneAndConnectNextDeviceActivityStep.Lock)); }
+        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(DoneAndConnectNextDeviceActivityStep), DoneAndConnectNextDeviceActivityStep.DoneAndConnectNextDevice)); }
 
         protected override void RunActivity()
         {
@@ -32,7 +32,7 @@ namespace WorkflowActivities.Workflow
                 IMessagePurpose purpose;
                 // Choosing the next device ends with CancelPurpose rather than success, so any
                 // other user action counts as finishing.
-                if(_activityContent.UserAction == DoneAndConnectNextDeviceUserActions.ConnectNextDevice) { purpose = new CancelPurpose(); }
+                if(_activityContent.UserAction == UserAction.Cancel) { purpose = new CancelPurpose(); }
                 else { purpose = new SuccessPurpose(); }
                 InvokeDone(purpose);
             }

@@ -25,7 +25,7 @@ namespace WorkflowActivities.Workflow
         public EcoFactorylinkInputExporterActivity(IEcoFactorylinkInputExporterActivityContent activityContent, bool waitForUserInput) : base(activityContent, waitForUserInput) { _activityContent = activityContent; }
         public override string Name => Strings.LocalizedText21906;
 
-        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(EcoFactorylinkDatabaseInputExporterActivityStep), EcoFactorylinkDatabaseInputExporterActivityStep.Connecting)); }
+        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(EcoFactorylinkDatabaseInputExporterActivityStep), EcoFactorylinkDatabaseInputExporterActivityStep.EcoFactorylinkStartGeneratingExportData)); }
         protected override void RunActivity()
         {
             // No output folder configured means the export is turned off, not that it failed.
@@ -105,7 +105,7 @@ namespace WorkflowActivities.Workflow
                 if (!CsvHandler.ToCsv(exportDataTable, System.IO.Path.Combine(_activityContent.EcoFactoryLinkOutputLocation, fileName), true))
                 {
                     _activityContent.LastExitCode = ExitCode.ErrorCreatingCsvFile;
-                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(EcoFactorylinkDatabaseInputExporterActivityStep), EcoFactorylinkDatabaseInputExporterActivityStep.Exporting), Languages.Languages.PrefixWithErrorNumber(Languages.Resources.ComponentStrings.WorkflowCore_Activity_EcoFactorylinkInputExporterActivity_ErrorCreatingExportFile));
+                    _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(EcoFactorylinkDatabaseInputExporterActivityStep), EcoFactorylinkDatabaseInputExporterActivityStep.EcoFactorylinkExportingDataFailed), Languages.Languages.PrefixWithErrorNumber(Languages.Resources.ComponentStrings.WorkflowCore_Activity_EcoFactorylinkInputExporterActivity_ErrorCreatingExportFile));
                     _activityContent.ConfigurationResult = ConfigurationResult.Unsuccessful;
                     FinishAsUnsuccessful();
                     return;

@@ -12,7 +12,7 @@ namespace WorkflowActivities.Workflow
         public FinishBatchActivity(IFinishBatchActivityContent activityContent, bool waitForUserInput) : base(activityContent, waitForUserInput) { _activityContent = activityContent; }
 
         public override string Name => Strings.LocalizedText21513;
-        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(FinishBatchActivityStep), FinishBatchActivityStep.BatchFinish)); }
+        protected override void ResetActivity() { _activityContent.SetCurrentStep(Enum.GetName(typeof(FinishBatchActivityStep), FinishBatchActivityStep.FinishBatch)); }
 
         protected override void RunActivity()
         {

@@ -14,7 +14,7 @@ using FeaturesHandler.MasterFeatureHandler;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using WorkflowDataHandler;
 
 namespace WorkflowActivities.Workflow
@@ -35,7 +35,7 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
-            _generateAndExportLabelDataActivityContent.SetCurrentStep(System.Enum.GetName(typeof(GenerateAndExportLabelDataStep), GenerateAndExportLabelDataStep.NoStep));
+            _generateAndExportLabelDataActivityContent.SetCurrentStep(System.Enum.GetName(typeof(GenerateAndExportLabelDataStep), GenerateAndExportLabelDataStep.GenerateAndExportLabelData));
         }
 
         protected override void RunActivity()
@@ -72,7 +72,7 @@ namespace WorkflowActivities.Workflow
                     string.Empty,
                     string.Empty));
 
-                // The call order fixes the row order in the exported JSON.
+                // The call order fixes the row order in the exported CSV.
                 AddLabelDataInformation(serializedFeatureItemDatas, now);
                 AddLabelDataOptions(serializedFeatureItemDatas);
                 AddMinimumDimLevelIfAvailable(serializedFeatureItemDatas);
@@ -88,10 +88,10 @@ namespace WorkflowActivities.Workflow
                 ProcessStepErrors(
                     ExitCode.InvalidData,
                         new Tuple<string, string>(
-                            GenerateAndExportLabelDataStep.ExportDataToFile.ToString(),
+                            GenerateAndExportLabelDataStep.GenerateLabelDataError.ToString(),
                             Languages.Languages.PrefixWithErrorNumber(
                                 Languages.Resources.ComponentStrings.WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToGenerateLabelData)),
-                        GenerateAndExportLabelDataStep.ExportDataToFile.ToString());
+                        GenerateAndExportLabelDataStep.GenerateLabelDataError.ToString());
                 hasCreateFileIssue = true;
             }
 
@@ -102,7 +102,7 @@ namespace WorkflowActivities.Workflow
                 try
                 {
                     ISerializedFeatureItemDataExporter featureItemDataExporter = SerializedFeatureItemDataExporterFactory.CreateExporter(
-                        FileFormat.json);
+                        FileFormat.Csv);
                     // Path.Combine throws if the configured location is null or holds invalid path
                     // characters; that is reported as an export error.
                     location = Path.Combine(_generateAndExportLabelDataActivityContent.LabelDataLocation, fileName);
@@ -118,10 +118,10 @@ namespace WorkflowActivities.Workflow
                     ProcessStepErrors(
                         ExitCode.InvalidData,
                             new Tuple<string, string>(
-                                GenerateAndExportLabelDataStep.WriteDataToFileProcess.ToString(),
+                                GenerateAndExportLabelDataStep.ExportLabelDataError.ToString(),
                                 Languages.Languages.PrefixWithErrorNumber(
                                     Languages.Resources.ComponentStrings.WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToExportLabelData)),
-                        GenerateAndExportLabelDataStep.WriteDataToFileProcess.ToString());
+                        GenerateAndExportLabelDataStep.ExportLabelDataError.ToString());
                     hasWriteFileIssue = true;
                 }
             }
@@ -253,10 +253,10 @@ namespace WorkflowActivities.Workflow
 
         private void AddLabelDataOptions(List<SerializedFeatureItemData> serializedFeatureItemDatas)
         {
-            // In any mode other than Write the batch row is still added, with an empty value, so
+            // In any mode other than BatchSize the batch row is still added, with an empty value, so
             // the file always carries this field.
             if (_generateAndExportLabelDataActivityContent.ConfigurationMode ==
-                ConfigurationMode.Write)
+                Storage.DeviceConfigurationMode.BatchSize)
             {
                 // BatchProgress is incremented before export, so the label shows a 1-based count:
                 // a progress of 0 prints 1. The value is uint and would wrap to 0 at its maximum.
@@ -310,7 +310,7 @@ namespace WorkflowActivities.Workflow
                     // in the export with empty values, so the label layout has the same fields
                     // whichever features were written.
                     bool clearValue = (featuresWrittenToDevice.Contains(feature) ? false : true);
-                    serializedFeatureItemDatas.AddRange(AddSerializedFeatureItemData(feature.ViewModel, clearValue));
+                    serializedFeatureItemDatas.AddRange(feature.ViewModel.Serialize().SelectMany(root => AddSerializedFeatureItemData(root, clearValue)));
                 }
             }
         }

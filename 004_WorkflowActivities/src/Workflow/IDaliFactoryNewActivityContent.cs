@@ -1,7 +1,6 @@
 using ActivitiesInterface;
 using CommLayer;
 using System;
-using IDaliCommands = DaliCommunicationModule.Commands.ICommands;
 
 namespace WorkflowActivities.Workflow
 {

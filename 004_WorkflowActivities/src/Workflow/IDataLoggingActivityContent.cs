@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
 using CommLayer;
+using CommLayerInterface;
 using DeviceLayerInterface;
 using FeaturesHandler;
 using FeaturesHandler.Activity;

@@ -28,7 +28,7 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(ProjectFileValidationActivityStep), ProjectFileValidationActivityStep.Validation));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(ProjectFileValidationActivityStep), ProjectFileValidationActivityStep.ValidateProjectFile));
         }
 
         protected override void RunActivity()
@@ -65,7 +65,7 @@ namespace WorkflowActivities.Workflow
                             return;
                         }
 
-                        _activityContent.ConfigurationMode = DeviceConfigurationMode.FactoryLight;
+                        _activityContent.ConfigurationMode = DeviceConfigurationMode.BatchSize;
                         _activityContent.LabelPrintingSpecificData = true;
                         _activityContent.BatchSizeLoadedFromProjectFile = true;
                         _activityContent.BatchSize = projectFile.OrderSettings.Quantity;
@@ -92,8 +92,8 @@ namespace WorkflowActivities.Workflow
         {
             IProjectFileValidationActivityContent activityContent = _activityContent;
             activityContent.LastExitCode = exitCode;
-            // The error always reports StepTwo, whichever check failed.
-            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(ProjectFileValidationActivityStep), ProjectFileValidationActivityStep.StepTwo), logMessage);
+            // The error always reports ProjectFileValidationError, whichever check failed.
+            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(ProjectFileValidationActivityStep), ProjectFileValidationActivityStep.ProjectFileValidationError), logMessage);
 
             if (WaitForUserInput)
             {
@@ -104,7 +104,7 @@ namespace WorkflowActivities.Workflow
             // Quit cancels and any other action counts as failure.
             if (Terminating == false)
             {
-                if (_activityContent.UserAction == UserAction.QuitButtonPressed)
+                if (_activityContent.UserAction == ActivitiesInterface.UserAction.QuitButtonPressed)
                 {
                     base.InvokeDone(new ActivitiesInterface.CancelPurpose());
                     return;

@@ -27,7 +27,7 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(UniqueIdCheckActivityStep), UniqueIdCheckActivityStep.Validation));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(UniqueIdCheckActivityStep), UniqueIdCheckActivityStep.UniqueIdCheck));
         }
 
         protected override void RunActivity()
@@ -44,7 +44,7 @@ namespace WorkflowActivities.Workflow
                     {
                         // A duplicate ends unsuccessfully straight away; unlike the other
                         // activities this one does not wait for operator input here.
-                        ShowUserErrorMessageAndHandleUserInput(UniqueIdCheckActivityStep.StepTwo,
+                        ShowUserErrorMessageAndHandleUserInput(UniqueIdCheckActivityStep.UniqueIdCheckFailure,
                                                                ExitCode.GenericError,
                                                                Languages.PrefixWithErrorNumber(ComponentStrings.WorkflowCore_Activity_UniqueIdCheckActivity_DeviceAlreadyConfigured));
                         return;

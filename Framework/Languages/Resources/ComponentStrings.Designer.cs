@@ -73,5 +73,113 @@ namespace Languages.Resources {
                 return ResourceManager.GetString("Scheduler_Activity_LoadScheduleFileActivity_ScheduleFileCouldNotBeLoaded", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The label image cannot be created..
+        /// </summary>
+        public static string GenerateLabelImageActivity_LabelCannotBeCreated {
+            get {
+                return ResourceManager.GetString("GenerateLabelImageActivity_LabelCannotBeCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The interface firmware {0} is not supported. Please update the interface firmware..
+        /// </summary>
+        public static string WorkflowCore_Activity_PrepareSystemActivity_IncorrectFirmware {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_PrepareSystemActivity_IncorrectFirmware", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Incorrect firmware.
+        /// </summary>
+        public static string WorkflowCore_Activity_PrepareSystemActivity_IncorrectFirmwareTitle {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_PrepareSystemActivity_IncorrectFirmwareTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The printer is no longer connected..
+        /// </summary>
+        public static string ValidateDirectPrinterActivity_PrinterIsNoLongerConnected {
+            get {
+                return ResourceManager.GetString("ValidateDirectPrinterActivity_PrinterIsNoLongerConnected", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1} of {2}.
+        /// </summary>
+        public static string WorkflowCore_Activity_BatchCompleteGuardActivity_BatchProgressLogMessage {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_BatchCompleteGuardActivity_BatchProgressLogMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No CityTouch export location is specified..
+        /// </summary>
+        public static string WorkflowCore_Activity_CityTouchClientSerializeViewmodelsActivity_NoLocationSpecified {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_CityTouchClientSerializeViewmodelsActivity_NoLocationSpecified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The CityTouch data could not be serialized..
+        /// </summary>
+        public static string WorkflowCore_Activity_CityTouchClientSerializeViewmodelsActivity_SerializationError {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_CityTouchClientSerializeViewmodelsActivity_SerializationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The DALI factory reset failed..
+        /// </summary>
+        public static string WorkflowCore_Activity_DaliFactoryNewActivity_ResetFailure {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_DaliFactoryNewActivity_ResetFailure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The EcoFactoryLink export file could not be created..
+        /// </summary>
+        public static string WorkflowCore_Activity_EcoFactorylinkInputExporterActivity_ErrorCreatingExportFile {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_EcoFactorylinkInputExporterActivity_ErrorCreatingExportFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to generate the label data..
+        /// </summary>
+        public static string WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToGenerateLabelData {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToGenerateLabelData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to export the label data..
+        /// </summary>
+        public static string WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToExportLabelData {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_GenerateAndExportLabelDataActivity_UnableToExportLabelData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device has already been configured..
+        /// </summary>
+        public static string WorkflowCore_Activity_UniqueIdCheckActivity_DeviceAlreadyConfigured {
+            get {
+                return ResourceManager.GetString("WorkflowCore_Activity_UniqueIdCheckActivity_DeviceAlreadyConfigured", resourceCulture);
+            }
+        }
     }
 }

@@ -155,5 +155,113 @@ namespace Languages.Resources {
                 return ResourceManager.GetString("WorkflowFileValidator_MultipleDevicesConflictsWithVerifyWithoutCommissionAll", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The preferences file could not be loaded..
+        /// </summary>
+        public static string App_PreferencesFileLoadFailure {
+            get {
+                return ResourceManager.GetString("App_PreferencesFileLoadFailure", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Choose either the workflow configuration file or the local preferences..
+        /// </summary>
+        public static string WorkflowConfiguration_ConfigurationChoiceError {
+            get {
+                return ResourceManager.GetString("WorkflowConfiguration_ConfigurationChoiceError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No workflow configuration file is provided..
+        /// </summary>
+        public static string WorkflowConfigIsNotProvided {
+            get {
+                return ResourceManager.GetString("WorkflowConfigIsNotProvided", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The workflow configuration template file cannot be used; use a copy of it..
+        /// </summary>
+        public static string WorkflowConfigTemplateIsUsed {
+            get {
+                return ResourceManager.GetString("WorkflowConfigTemplateIsUsed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A workflow configuration file in the installation folder cannot be used..
+        /// </summary>
+        public static string WorkflowConfigInstallationFolderIsUsed {
+            get {
+                return ResourceManager.GetString("WorkflowConfigInstallationFolderIsUsed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mandatory fields are missing in the workflow configuration file..
+        /// </summary>
+        public static string WorkflowConfigMandatoryFieldsMissing {
+            get {
+                return ResourceManager.GetString("WorkflowConfigMandatoryFieldsMissing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Data logging is not supported with multiple-device configuring..
+        /// </summary>
+        public static string PrepareSystemView_DataLoggingNotSupportedWithMultiDevice {
+            get {
+                return ResourceManager.GetString("PrepareSystemView_DataLoggingNotSupportedWithMultiDevice", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The system crypto policy does not allow the required algorithms..
+        /// </summary>
+        public static string PolicyErrorView_PolicyError {
+            get {
+                return ResourceManager.GetString("PolicyErrorView_PolicyError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device database is missing or cannot be loaded..
+        /// </summary>
+        public static string DatabaseErrorView_DatabaseError {
+            get {
+                return ResourceManager.GetString("DatabaseErrorView_DatabaseError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The project file data could not be saved..
+        /// </summary>
+        public static string ProjectFileValidation_Activity_Validation_SavingDbData {
+            get {
+                return ResourceManager.GetString("ProjectFileValidation_Activity_Validation_SavingDbData", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Label printing is not enabled in the project file..
+        /// </summary>
+        public static string ProjectFileValidation_Activity_LabelPrintingNotEnabled {
+            get {
+                return ResourceManager.GetString("ProjectFileValidation_Activity_LabelPrintingNotEnabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The batch size in the project file is invalid..
+        /// </summary>
+        public static string ProjectFileValidation_Activity_InvalidBatchSize {
+            get {
+                return ResourceManager.GetString("ProjectFileValidation_Activity_InvalidBatchSize", resourceCulture);
+            }
+        }
     }
 }

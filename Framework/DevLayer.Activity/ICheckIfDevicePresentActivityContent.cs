@@ -1,0 +1,23 @@
+using System;
+using ActivitiesInterface;
+using CommLayer;
+using DeviceLayerInterface;
+
+namespace DevLayer.Activity
+{
+    /// <summary>
+    /// Checks that the device is still connected.
+    /// </summary>
+    public interface ICheckIfDevicePresentActivityContent : IActivityContent
+    {
+        ICommunicationManager CommunicationManager { get; set; }
+
+        IDeviceLayer DevLayer { get; set; }
+
+        bool DeviceConnected { get; set; }
+
+        Tuple<string, string> StepAndGuiMessage { get; set; }
+
+        void SetCurrentStep(string step);
+    }
+}

@@ -1,0 +1,9 @@
+namespace FeatureGenerics.DataHandler
+{
+    /// <summary>
+    /// The OEM write protection configuration that goes with the feature data.
+    /// </summary>
+    public class OemWriteProtection
+    {
+    }
+}

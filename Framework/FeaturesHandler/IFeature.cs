@@ -1,0 +1,10 @@
+namespace FeaturesHandler
+{
+    /// <summary>
+    /// A feature a device supports.
+    /// </summary>
+    public interface IFeature
+    {
+        string FeatureId { get; }
+    }
+}

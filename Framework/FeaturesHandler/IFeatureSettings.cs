@@ -1,0 +1,10 @@
+namespace FeaturesHandler
+{
+    /// <summary>
+    /// The settings that tell one feature from another.
+    /// </summary>
+    public interface IFeatureSettings
+    {
+        string FeatureId { get; }
+    }
+}
