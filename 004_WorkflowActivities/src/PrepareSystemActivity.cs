@@ -219,9 +219,9 @@ namespace WorkflowActivities
                     // The error message from the configuration is shown as it is, without the
                     // error number prefix that DisplayErrorMessageAndExit adds.
                     _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError), _activityContent.WorkflowConfiguration.ErrorMessage);
-                    FinishAsUnsuccessful();
                     _activityContent.LastExitCode = ExitCode.WorkflowInvalidConfiguration;
                     _activityContent.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConfigFileError));
+                    FinishAsUnsuccessful();
                     return;        
                 }
             }
