@@ -8,6 +8,17 @@ using FeatureGenerics.FileHandler;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of setting and resetting the access level.
+    /// </summary>
+    public enum AccessLevelActivityStep
+    {
+        SetAccessLevel,
+        ResetAccessLevel,
+        AccessLevelError,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Sets and resets the access level of the device written to, as the OEM write protection needs.
     /// </summary>
     public interface IAccessLevelActivityContent : IActivityContent

@@ -6,6 +6,15 @@ using DeviceLayerInterface;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of checking that the device is connected.
+    /// </summary>
+    public enum CheckIfDevicePresentActivityStep
+    {
+        CheckDevicePresent,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Checks that the device is still connected.
     /// </summary>
     public interface ICheckIfDevicePresentActivityContent : IActivityContent

@@ -8,6 +8,16 @@ using NetworkLayout;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of comparing the device with the devices configured before.
+    /// </summary>
+    public enum IdenticalDeviceComparisonActivityStep
+    {
+        IdenticalDeviceComparison,
+        IdenticalDeviceFound,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Compares the connected device with the devices configured before.
     /// </summary>
     public interface IIdenticalDeviceComparisonActivityContent : IActivityContent

@@ -12,6 +12,17 @@ using NetworkLayout;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of identifying the connected device.
+    /// </summary>
+    public enum IdentifyDeviceActivityStep
+    {
+        IdentifyDevice,
+        NoDeviceFound,
+        UnknownDevice,
+        MultipleDevicesFound
+    }
+
+    /// <summary>
     /// Identifies the connected device against the supported devices and sets up its features.
     /// </summary>
     public interface IIdentifyDeviceActivityContent : IActivityContent

@@ -7,6 +7,17 @@ using DeviceLayerInterface;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of opening and closing the communication.
+    /// </summary>
+    public enum InitializeFinalizeCommunicationActivityStep
+    {
+        InitializeCommunication,
+        FinalizeCommunication,
+        CommunicationError,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Opens and closes the communication with the devices over the chosen interface and port.
     /// </summary>
     public interface IInitializeFinalizeCommunicationActivityContent : IActivityContent

@@ -5,6 +5,15 @@ using NetworkLayout;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of logging the device properties.
+    /// </summary>
+    public enum LogDevicePropertiesActivityStep
+    {
+        LogDeviceProperties,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Logs the properties read from the device.
     /// </summary>
     public interface ILogDevicePropertiesActivityContent : IActivityContent

@@ -6,6 +6,16 @@ using DeviceLayerInterface;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of resetting the short address.
+    /// </summary>
+    public enum ResetShortAddressActivityStep
+    {
+        ResetShortAddress,
+        ResetShortAddressError,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Resets the DALI short address of the device written to.
     /// </summary>
     public interface IResetShortAddressActivityContent : IActivityContent

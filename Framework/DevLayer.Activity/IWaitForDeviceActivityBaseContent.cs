@@ -7,6 +7,15 @@ using DeviceLayerInterface;
 namespace DevLayer.Activity
 {
     /// <summary>
+    /// The steps of waiting for a device to come or to leave.
+    /// </summary>
+    public enum WaitForDeviceActivityStep
+    {
+        WaitForDevice,
+        WaitForDeviceLeave
+    }
+
+    /// <summary>
     /// Waits until a device is connected, or has left.
     /// </summary>
     public interface IWaitForDeviceActivityBaseContent : IActivityContent

@@ -11,11 +11,23 @@ using FeaturesHandler.MasterFeatureHandler;
 namespace Security.Activity
 {
     /// <summary>
+    /// The steps of handling the OEM write protection.
+    /// </summary>
+    public enum HandleOwpActivityStep
+    {
+        HandleOemWriteProtection,
+        OemWriteProtectionError,
+        NoDeviceFound
+    }
+
+    /// <summary>
     /// Handles the OEM write protection of the device written to before its features are written.
     /// </summary>
     public interface IHandleOwpActivityContent : IActivityContent
     {
         ICommunicationManager CommunicationManager { get; set; }
+
+        IDeviceLayer DevLayer { get; set; }
 
         IDevice WriteDevice { get; set; }
 

@@ -8,6 +8,15 @@ using NetworkLayout;
 namespace Traceability.Activity
 {
     /// <summary>
+    /// The steps of recording the device for traceability.
+    /// </summary>
+    public enum TraceabilityActivityStep
+    {
+        Traceability,
+        TraceabilityError
+    }
+
+    /// <summary>
     /// Records the device and the configuration written to it for traceability.
     /// </summary>
     public interface ITraceabilityActivityContent : IActivityContent
@@ -25,6 +34,11 @@ namespace Traceability.Activity
         SaveData FeatureConfigFileData { get; set; }
 
         bool DataLoggingReadDevicePropertiesEnabled { get; set; }
+
+        /// <summary>
+        /// The controller of the traceability server; null when no server is set.
+        /// </summary>
+        ITraceabilityController TraceabilityController { get; set; }
 
         Tuple<string, string> StepAndGuiMessage { get; set; }
 

@@ -29,7 +29,10 @@ namespace NfcCommunication
             _debugMode = debugMode;
         }
 
-        public SimulatedDriver Driver { get; }
+        /// <summary>
+        /// The driver on the reader; null while none lies on it.
+        /// </summary>
+        public SimulatedDriver Driver { get; set; }
 
         public string FirmwareVersion { get; set; } = "1.2";
 
@@ -106,13 +109,13 @@ namespace NfcCommunication
             switch (forwardFrame[0])
             {
                 case NfcCommands.INVENTORY:
-                    answer = Driver.UniqueId;
+                    answer = Driver?.UniqueId;
                     break;
                 case NfcCommands.READ_MEMORY:
-                    answer = Driver.ReadMemory(forwardFrame[1], forwardFrame[2], forwardFrame[3]);
+                    answer = Driver?.ReadMemory(forwardFrame[1], forwardFrame[2], forwardFrame[3]);
                     break;
                 case NfcCommands.WRITE_MEMORY:
-                    var written = Driver.WriteMemory(forwardFrame[1], forwardFrame[2], forwardFrame.Skip(3).ToArray());
+                    var written = Driver?.WriteMemory(forwardFrame[1], forwardFrame[2], forwardFrame.Skip(3).ToArray()) ?? new byte[0];
                     if (written.Length > 0)
                     {
                         answer = written;
