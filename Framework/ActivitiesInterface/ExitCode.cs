@@ -23,6 +23,19 @@ namespace ActivitiesInterface
         ProjectFileValidation_LabelPrintingNotEnabled,
         ProjectFileValidation_InvalidBatchSize,
         CityTouchClientSerializeViewmodelsError,
-        ErrorCreatingCsvFile
+        ErrorCreatingCsvFile,
+        UnknownDevice,
+        MultipleDevicesDetected,
+        AccessDenied,
+        OemWriteProtected,
+        IdenticalDevice,
+        DeviceCommunicationError,
+        TraceabilityError,
+        FeatureFileCouldNotBeLoaded,
+        DeviceDoesNotMatchFile,
+        FeatureDataIncomplete,
+        WriteFeatureDataFailed,
+        VerifyFeatureDataFailed,
+        ReadFeatureDataFailed
     }
 }

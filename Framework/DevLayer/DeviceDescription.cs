@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 namespace DevLayer
 {
     /// <summary>
-    /// A supported device type: its identity and its data containers.
+    /// A supported device type: its identity, its data containers and its features.
     /// </summary>
     public class DeviceDescription
     {
@@ -32,6 +32,9 @@ namespace DevLayer
 
         [XmlElement("DataContainer")]
         public List<DataContainerDescription> DataContainers { get; set; } = new List<DataContainerDescription>();
+
+        [XmlElement("Feature")]
+        public List<FeatureDescription> Features { get; set; } = new List<FeatureDescription>();
 
         /// <summary>
         /// The data container of that name, or null.

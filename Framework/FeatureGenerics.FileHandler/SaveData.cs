@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace FeatureGenerics.FileHandler
 {
     /// <summary>
-    /// The content of a feature file: the device it was made for and the data of its features.
+    /// The content of a feature file: the device it was made for and the data of its features. A
+    /// feature file is this class in XmlSerializer form.
     /// </summary>
     public class SaveData
     {
@@ -26,6 +27,11 @@ namespace FeatureGenerics.FileHandler
     public class DeviceInfoFromDataFile
     {
         public string DeviceName { get; set; }
+
+        /// <summary>
+        /// The version of the device type, "major.minor".
+        /// </summary>
+        public string Version { get; set; }
     }
 
     /// <summary>
@@ -38,5 +44,17 @@ namespace FeatureGenerics.FileHandler
         public string FeatureVersion { get; set; }
 
         public string FeatureIdExtension { get; set; }
+
+        public List<SaveDataParameter> Parameters { get; set; } = new List<SaveDataParameter>();
+    }
+
+    /// <summary>
+    /// The value of one parameter of a feature, as text.
+    /// </summary>
+    public class SaveDataParameter
+    {
+        public string Name { get; set; }
+
+        public string Value { get; set; }
     }
 }

@@ -8,6 +8,11 @@ namespace FeatureGenerics
         public static class FileExtensionConstants
         {
             public const string Xml = ".xml";
+
+            /// <summary>
+            /// A file that holds the XML encrypted with the program's file key.
+            /// </summary>
+            public const string Mos = ".mos";
         }
 
         /// <summary>

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
-using DeviceLayerInterface;
-using FeaturesHandler;
-using FeaturesHandler.MasterFeatureHandler;
 
 namespace FeaturesHandler.Activity
 {
+    public enum FeatureCompletenessValidationActivityStep
+    {
+        FeatureCompletenessValidation,
+        FeatureCompletenessValidationError
+    }
+
     /// <summary>
     /// Checks that every feature of the feature file can be written to the device.
     /// </summary>
@@ -18,17 +21,7 @@ namespace FeaturesHandler.Activity
 
         List<IFeatureSettings> UnknownFeatures { get; set; }
 
-        List<IFeatureSettings> ConvertedFeatureConfigFileData { get; set; }
-
-        Dictionary<IDevice, LinkedList<IMasterFeatureHandler>> DeviceFeatures { get; set; }
-
-        List<IFeatureInfo> FeatureInfos { get; }
-
-        IDevice WriteDevice { get; set; }
-
         Tuple<string, string> StepAndGuiMessage { get; set; }
-
-        Tuple<string, string, object[]> StepAndGuiMessageParams { get; set; }
 
         void SetCurrentStep(string step);
     }

@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
-using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.FileHandler;
-using FeaturesHandler.FileHandler;
 using FeaturesHandler.MasterFeatureHandler;
 
 namespace FeaturesHandler.Activity
 {
+    public enum OpenFileActivityStep
+    {
+        OpenFile,
+        OpenFileError
+    }
+
     /// <summary>
-    /// Opens the feature file, or project file, to configure the devices with.
+    /// Opens the feature file to configure the devices with.
     /// </summary>
     public interface IOpenFileActivityContent : IActivityContent
     {
@@ -18,17 +22,9 @@ namespace FeaturesHandler.Activity
 
         bool FileIsSelected();
 
-        string BarcodeReadingFeaturesFilesLocation { get; set; }
-
         SaveData FeatureConfigFileData { get; set; }
 
-        ProjectFile ProjectFile { get; set; }
-
-        string EncryptedProjectFile { get; set; }
-
         bool SkipReloadingFile { get; set; }
-
-        CommType CommunicationType { get; set; }
 
         Dictionary<IDevice, LinkedList<IMasterFeatureHandler>> DeviceFeatures { get; set; }
 

@@ -1,33 +1,22 @@
 using System;
-using System.Collections.Generic;
-using ActivitiesInterface;
-using CommLayer;
 using DeviceLayerInterface;
-using FeaturesHandler;
-using FeaturesHandler.MasterFeatureHandler;
 
 namespace FeaturesHandler.Activity
 {
+    public enum ReadFeatureDataActivityStep
+    {
+        ReadFeatureData,
+        ReadFeatureDataError
+    }
+
     /// <summary>
     /// Reads the feature data back from the device.
     /// </summary>
-    public interface IReadFeatureDataActivityContent : IActivityContent
+    public interface IReadFeatureDataActivityContent : IDeviceFeaturesActivityContent
     {
-        ICommunicationManager CommunicationManager { get; set; }
-
         IDevice ReadDevice { get; set; }
 
-        Dictionary<IDevice, LinkedList<IMasterFeatureHandler>> DeviceFeatures { get; set; }
-
-        List<IFeatureInfo> FeatureInfos { get; }
-
-        List<IFeatureInfo> FeaturesWrittenToDevice { get; set; }
-
-        bool DisplayFeatures { get; set; }
-
         Tuple<string, string> StepAndGuiMessage { get; set; }
-
-        Tuple<string, string, object[]> StepAndGuiMessageParams { get; set; }
 
         void SetCurrentStep(string step);
     }

@@ -1,29 +1,27 @@
 using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
-using CommLayer;
 using DeviceLayerInterface;
-using FeaturesHandler;
 using FeaturesHandler.MasterFeatureHandler;
 
 namespace FeaturesHandler.Activity
 {
+    public enum VerifyFeatureDataActivityStep
+    {
+        VerifyFeatureData,
+        VerifyFeatureDataError
+    }
+
     /// <summary>
     /// Verifies the feature data written to the device.
     /// </summary>
     public interface IVerifyFeatureDataActivityContent : IActivityContent
     {
-        ICommunicationManager CommunicationManager { get; set; }
-
         IDevice WriteDevice { get; set; }
 
         Dictionary<IDevice, LinkedList<IMasterFeatureHandler>> DeviceFeatures { get; set; }
 
-        List<IFeatureInfo> FeatureInfos { get; }
-
         List<IFeatureInfo> FeaturesWrittenToDevice { get; set; }
-
-        List<ushort> InvalidDirtyBitsMemoryBanks { get; set; }
 
         bool WriteAndVerify { get; }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using FeatureGenerics.ViewModel;
 
 namespace FeaturesHandler
@@ -22,6 +23,22 @@ namespace FeaturesHandler
         /// The parameters by name, in the order they are serialized.
         /// </summary>
         protected abstract IEnumerable<KeyValuePair<string, FeatureParameter>> Parameters { get; }
+
+        /// <summary>
+        /// The parameter of that name, or null.
+        /// </summary>
+        public FeatureParameter GetParameter(string name)
+        {
+            return Parameters.FirstOrDefault(p => p.Key == name).Value;
+        }
+
+        /// <summary>
+        /// The parameters with their values and units, for logs.
+        /// </summary>
+        public override string ToString()
+        {
+            return string.Join(", ", Parameters.Select(p => (p.Key + " " + p.Value.Value + " " + p.Value.Unit).TrimEnd()));
+        }
 
         public List<SerializedFeatureItemData> Serialize()
         {

@@ -15,5 +15,10 @@ namespace FeaturesHandler
         FeatureViewModelData ViewModel { get; }
 
         IDataHandlerFacade DataHandlerFacade { get; }
+
+        /// <summary>
+        /// True when the values of the view model are to be written to the device.
+        /// </summary>
+        bool WriteFlag { get; set; }
     }
 }

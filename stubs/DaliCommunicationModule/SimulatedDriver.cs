@@ -3,7 +3,8 @@
 // commands change it. Memory bank 0 holds its identity (read only), bank 2 its security: the
 // access level (3), the password entry (4-7, a matching password raises the access level to OEM)
 // and the OEM write protection flag (8, writable at OEM level); while that flag is set, bank 1 can
-// only be written at OEM level. Other banks are kept as bytes. Over DALI a bank from 1 on is
+// only be written at OEM level. Other banks are kept as bytes; bank 3 holds the feature values
+// (output current 700 mA, 1-10 V minimum dim level 10 % when new). Over DALI a bank from 1 on is
 // written only after ENABLE WRITE MEMORY and while its lock byte (2) holds 0x55; an NFC reader
 // reads and writes the banks directly (ReadMemory, WriteMemory).
 
@@ -101,6 +102,7 @@ namespace DaliCommunicationModule
             var luminaireBank = new byte[21];
             luminaireBank[0] = (byte)(luminaireBank.Length - 1);
             luminaireBank[LOCK_BYTE] = 0xFF;
+            var featureBank = new byte[] { 10, 0, 0xFF, 0x02, 0xBC, 10, 0, 0, 0, 0, 0 };
 
             return new SimulatedDriver
             {
@@ -116,7 +118,11 @@ namespace DaliCommunicationModule
                 MinLevel = PHYSICAL_MIN_LEVEL,
                 PowerOnLevel = MAX_LEVEL,
                 Password = new byte[] { 0x1A, 0x2B, 0x3C, 0x4D },
-                MemoryBanks = { new SimulatedMemoryBank { Number = OEM_BANK, Data = luminaireBank } }
+                MemoryBanks =
+                {
+                    new SimulatedMemoryBank { Number = OEM_BANK, Data = luminaireBank },
+                    new SimulatedMemoryBank { Number = 3, Data = featureBank }
+                }
             };
         }
 

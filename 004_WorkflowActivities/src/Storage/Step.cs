@@ -56,6 +56,47 @@ namespace WorkflowActivities.Storage
         ValidateDirectPrinter,
         PrinterError,
         Printing,
-        PrintingError
+        PrintingError,
+
+        // Device communication, identification, security and traceability
+        InitializeCommunication,
+        FinalizeCommunication,
+        CommunicationError,
+        IdentifyDevice,
+        NoDeviceFound,
+        UnknownDevice,
+        MultipleDevicesFound,
+        WaitForDevice,
+        WaitForDeviceLeave,
+        CheckDevicePresent,
+        LogDeviceProperties,
+        IdenticalDeviceComparison,
+        IdenticalDeviceFound,
+        ResetShortAddress,
+        ResetShortAddressError,
+        HandleOemWriteProtection,
+        OemWriteProtectionError,
+        SetAccessLevel,
+        ResetAccessLevel,
+        AccessLevelError,
+        Traceability,
+        TraceabilityError,
+
+        // Feature file and feature data
+        OpenFile,
+        OpenFileError,
+        CheckIfDeviceMatchesFile,
+        DeviceDoesNotMatchFile,
+        ConvertFeatureData,
+        ConvertFeatureDataError,
+        FeatureCompletenessValidation,
+        FeatureCompletenessValidationError,
+        SetFeatureWriteFlags,
+        WriteFeatureData,
+        WriteFeatureDataError,
+        VerifyFeatureData,
+        VerifyFeatureDataError,
+        ReadFeatureData,
+        ReadFeatureDataError
     }
 }
