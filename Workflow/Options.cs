@@ -15,7 +15,7 @@ namespace Workflow
         public bool Identify { get; private set; }
         public string DataLogFolder { get; private set; }
         public string LabelDataFolder { get; private set; }
-        public string CityTouchFolder { get; private set; }
+        public string CityTouchFile { get; private set; }
 
         /// <summary>
         /// Returns null for an unknown option or a value that is missing or bad.
@@ -47,7 +47,7 @@ namespace Workflow
                     case "--schedule": options.Schedule = value; break;
                     case "--datalog": options.DataLogFolder = value; break;
                     case "--label-data": options.LabelDataFolder = value; break;
-                    case "--citytouch": options.CityTouchFolder = value; break;
+                    case "--citytouch": options.CityTouchFile = value; break;
                     default: return null;
                 }
             }

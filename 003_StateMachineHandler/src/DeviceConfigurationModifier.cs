@@ -38,9 +38,9 @@ internal class DeviceConfigurationModifier : WorkflowStateMachineFactory
                case DeviceConfigurationType.VCA81:
                {
                   stateMachine.RemoveActivity(StringTable.kq(9639));
-                  stateMachine.ModifyTransition(StringTable.kq(9557), TransitionType.Success, StringTable.kq(9563));
-                  stateMachine.ModifyTransition(StringTable.kq(9640), TransitionType.Success, StringTable.kq(9662));
-                  stateMachine.ModifyTransition(StringTable.kq(9478), TransitionType.Success, StringTable.kq(9503));
+                  stateMachine.ModifyTransition(StringTable.kq(9557), TransitionType.OnSuccess, StringTable.kq(9563));
+                  stateMachine.ModifyTransition(StringTable.kq(9640), TransitionType.OnSuccess, StringTable.kq(9662));
+                  stateMachine.ModifyTransition(StringTable.kq(9478), TransitionType.OnSuccess, StringTable.kq(9503));
                   return;
                }
                // Removes many steps, then rebuilds the transitions of the survivors so the
@@ -64,27 +64,27 @@ internal class DeviceConfigurationModifier : WorkflowStateMachineFactory
                   stateMachine.RemoveActivity(StringTable.kq(9448));
                   // Rewiring follows the removals; a transition that still pointed at a removed
                   // step would leave the run no valid next state.
-                  stateMachine.ModifyTransition(StringTable.kq(9557), TransitionType.Success, StringTable.kq(9280));
-                  stateMachine.ModifyTransition(StringTable.kq(9640), TransitionType.Success, StringTable.kq(9662));
-                  // This step gets all five outcomes rewired: Success, Failure, SequenceDone,
-                  // Abort and Retry, with Retry looping back to itself.
-                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.Success, StringTable.kq(9251));
-                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.Failure, StringTable.kq(9305));
-                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.SequenceDone, StringTable.kq(9273));
-                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.Abort, StringTable.kq(9503));
-                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.Retry, StringTable.kq(9330));
+                  stateMachine.ModifyTransition(StringTable.kq(9557), TransitionType.OnSuccess, StringTable.kq(9280));
+                  stateMachine.ModifyTransition(StringTable.kq(9640), TransitionType.OnSuccess, StringTable.kq(9662));
+                  // This step gets all five outcomes rewired: OnSuccess, OnFailure, OnSkip,
+                  // OnCancel and OnRetry, with OnRetry looping back to itself.
+                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.OnSuccess, StringTable.kq(9251));
+                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.OnFailure, StringTable.kq(9305));
+                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.OnSkip, StringTable.kq(9273));
+                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.OnCancel, StringTable.kq(9503));
+                  stateMachine.ModifyTransition(StringTable.kq(9330), TransitionType.OnRetry, StringTable.kq(9330));
                   // Closes a loop: this step's Success leads back to the step whose Retry points
                   // here.
-                  stateMachine.ModifyTransition(StringTable.kq(9218), TransitionType.Success, StringTable.kq(9330));
-                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.Success, StringTable.kq(9301));
-                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.Failure, StringTable.kq(9305));
+                  stateMachine.ModifyTransition(StringTable.kq(9218), TransitionType.OnSuccess, StringTable.kq(9330));
+                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.OnSuccess, StringTable.kq(9301));
+                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.OnFailure, StringTable.kq(9305));
                   // Retry goes back to the preceding step, not to itself, so the earlier step runs
                   // again before this one is retried.
-                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.Retry, StringTable.kq(9218));
-                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.Success, StringTable.kq(9478));
-                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.Failure, StringTable.kq(9305));
-                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.Retry, StringTable.kq(9301));
-                  stateMachine.ModifyTransition(StringTable.kq(9478), TransitionType.Success, StringTable.kq(9503));
+                  stateMachine.ModifyTransition(StringTable.kq(9251), TransitionType.OnRetry, StringTable.kq(9218));
+                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.OnSuccess, StringTable.kq(9478));
+                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.OnFailure, StringTable.kq(9305));
+                  stateMachine.ModifyTransition(StringTable.kq(9301), TransitionType.OnRetry, StringTable.kq(9301));
+                  stateMachine.ModifyTransition(StringTable.kq(9478), TransitionType.OnSuccess, StringTable.kq(9503));
                   return;
                }
             }

@@ -6,6 +6,7 @@ using WorkflowActivities.Storage;
 using WorkflowActivities.Generic;
 using System;
 using System.Collections.Generic;
+using HWProfile;
 using Utility;
 
 /// <summary>

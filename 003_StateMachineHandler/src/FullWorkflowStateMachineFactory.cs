@@ -8,6 +8,7 @@ using WorkflowActivity = WorkflowActivities.Workflow;
 using Security.Activity;
 using StateMachineHandler;
 using Traceability.Activity;
+using HWProfile;
 using Utility;
 using WorkflowActivities;
 
@@ -137,7 +138,7 @@ partial class FullWorkflowStateMachineFactory : IAbstractStateMachineFactory
             GET_DEVICE_PROPERTIES,
             new Transition(new Generic.GetDevicePropertiesActivity(
                 workflowStorage,
-                idTechConfiguration: CodeTable.kt(6) != 0))
+                CodeTable.kt(6) != 0))
             {
                 // The identification-stage steps from here on route a cancel through
                 // DATA_LOGGING_FAIL_ON_CANCEL, so the aborted device is logged before the cancel
@@ -469,19 +470,15 @@ partial class FullWorkflowStateMachineFactory : IAbstractStateMachineFactory
         }
 
         // Outside direct printing the label image and printer check steps are removed, so a
-        // skipped export is sent straight to PRINTING to avoid pointing at a removed step.
+        // successful export is sent straight to PRINTING to avoid pointing at a removed step.
         if (workflowStorage.ConfigurationMode != StorageActivity.DeviceConfigurationMode.DirectPrinting)
         {
             stateMachine.ModifyTransition(
                 GENERATE_AND_EXPORT_LABEL_DATA,
-                TransitionType.OnSkip,
+                TransitionType.OnSuccess,
                 PRINTING);
             stateMachine.RemoveActivity(VALIDATE_DIRECT_PRINTER_BEFORE_PRINTING);
             stateMachine.RemoveActivity(GENERATE_LABEL_IMAGE);
-            // Device presence waiting is also removed in these modes, so transitions that still
-            // target WAIT_FOR_DEVICE_PRESENT, such as retries and DONE_AND_WAIT_FOR_DEVICE_LEAVE,
-            // depend on how the state machine treats a missing target.
-            stateMachine.RemoveActivity(WAIT_FOR_DEVICE_PRESENT);
         }
 
         // Prepare localization stuff.

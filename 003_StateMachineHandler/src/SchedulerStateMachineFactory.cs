@@ -105,17 +105,15 @@ internal class SchedulerStateMachineFactory: IAbstractStateMachineFactory
 
         if (daliFactoryNew)
         {
-            // After the reset the path goes back to PREPARE_SYSTEM, so the system is prepared and
-            // connected again before traceability.
+            // After the reset the path goes on to traceability, the step the reset displaced.
             stateMachine.AddTransition(DALI_FACTORY_NEW, new Transition(new DaliFactoryNewActivity(workflowStorage, waitForUserInput))
             {
-                OnSuccess = PREPARE_SYSTEM,
+                OnSuccess = TRACEABILITY,
                 OnFailure = STOP,
             });
 
-            // Places the reset after the first successful connection. The flow becomes prepare,
-            // connect, reset, prepare, connect, reset again, so it is repeated unless
-            // DaliFactoryNewActivity fails or does something different on its second run.
+            // Places the reset after the successful connection. The flow becomes prepare,
+            // connect, reset, traceability and the schedule steps.
             stateMachine.ModifyTransition(INITIALIZE_COMMUNICATION, TransitionType.OnSuccess, DALI_FACTORY_NEW);
         }
     }

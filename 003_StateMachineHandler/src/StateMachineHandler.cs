@@ -7,10 +7,7 @@ using WorkflowActivities;
 using WorkflowActivities.Generic;
 using WorkflowActivities.Storage;
 using Utility;
-using Utility.Logger;
 using Scheduler;
-using AnalyzerManagement;
-using Utility.StateMachine;
 using StateMachineHandler;
 
 class WorkflowStateMachineFactory2 : IAbstractStateMachineFactory
@@ -41,7 +38,7 @@ class WorkflowStateMachineFactory2 : IAbstractStateMachineFactory
 
 class ConfigurationStateMachineModifier : FullWorkflowStateMachineFactory
 {
-    protected override string CancelActivityId { get { return "PrepareSystemMethod"; } }
+    protected override string CancelActivityId { get { return PREPARE_SYSTEM; } }
 
     public override void ModifyStateMachine(StateMachine stateMachine, WorkflowStorage workflowStorage, bool waitForUserInput)
     {
@@ -49,13 +46,13 @@ class ConfigurationStateMachineModifier : FullWorkflowStateMachineFactory
         // of them.
         base.ModifyStateMachine(stateMachine, workflowStorage, waitForUserInput);
 
-        if (workflowStorage.ConfigurationMode == ConfigurationMode.Disabled)
+        if (workflowStorage.ConfigurationMode == DeviceConfigurationMode.Disabled)
         {
             stateMachine.ModifyTransition("ExecuteTrayScan", TransitionType.OnSuccess, "BarcodeScanAssessment");
             // Sends the prepare step straight to the tray scan, skipping whatever its success step
             // was. The tray scan was pointed at the barcode check on the line above, so that route
             // is complete before this.
-            stateMachine.ModifyTransition("PrepareSystemMethod", TransitionType.OnSuccess, "ExecuteTrayScan");
+            stateMachine.ModifyTransition(PREPARE_SYSTEM, TransitionType.OnSuccess, "ExecuteTrayScan");
             // Removed after its incoming success link has been rerouted, so no remaining success
             // link from the prepare step points at it.
             stateMachine.RemoveActivity("CheckStates");

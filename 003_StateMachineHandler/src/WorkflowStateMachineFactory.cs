@@ -9,6 +9,7 @@ using WorkflowActivities.Workflow;
 using WorkflowActivities.Generic;
 using WorkflowActivities.Storage;
 using FeaturesHandler.Activity;
+using HWProfile;
 using Utility;
 using Security.Activity;
 using Scheduler.Activity;
@@ -485,12 +486,12 @@ internal partial class WorkflowStateMachineFactory : IAbstractStateMachineFactor
         if (!string.IsNullOrEmpty(workflowStorage.SchedulerFileLocation) || !string.IsNullOrEmpty(workflowStorage.SingleShotSchedulerFileLocation))
         {
             // The schedule step exists only when a scheduler file or a single-shot scheduler file
-            // is set. After it runs, the flow continues with label image generation.
+            // is set. After it runs, the flow continues with assigning the configuration result.
             stateMachine.AddTransition(
             EXECUTE_SCHEDULE, 
             new Transition(new ExecuteScheduleActivity(workflowStorage, waitForUserInput))
             {
-                OnSuccess = GENERATE_LABEL_IMAGE,
+                OnSuccess = ASSIGN_CONFIG_RESULT,
                 OnFailure = STOP,
                 OnCancel = DATA_LOGGING_ON_CANCEL,
                 OnSkip = DATA_LOGGING_WAIT_FOR_DEVICE,
@@ -544,20 +545,20 @@ internal partial class WorkflowStateMachineFactory : IAbstractStateMachineFactor
         // configuration mode.
         if (cl(workflowStorage))
         {
-            // In Configuration mode this loops back to identification. Otherwise it continues to
-            // the schedule step.
+            // In Configuration mode this continues to resetting the access level. Otherwise it
+            // continues to the schedule step.
             stateMachine.AddTransition(
                 ADD_SPECIFIC_LABEL_DATA,
                 new Transition(new AddSpecificLabelDataActivity(workflowStorage, waitForUserInput))
                 {
-                    OnSuccess = workflowStorage.ConfigurationMode == ConfigurationMode.Configuration ? IDENTIFY_DEVICE : EXECUTE_SCHEDULE,
+                    OnSuccess = workflowStorage.ConfigurationMode == DeviceConfigurationMode.Configuration ? RESET_ACCESS_LEVEL : EXECUTE_SCHEDULE,
                     OnCancel = CancelTarget,
                 });
 
             stateMachine.ModifyTransition(
                 DALI_FACTORY_NEW, TransitionType.OnSuccess, ADD_SPECIFIC_LABEL_DATA);
         }
-        else if (workflowStorage.ConfigurationMode != ConfigurationMode.Configuration)
+        else if (workflowStorage.ConfigurationMode != DeviceConfigurationMode.Configuration)
         {
             // Without the extra label step, modes other than Configuration go from the factory-new
             // reset to the schedule step instead of resetting the access level.
@@ -566,7 +567,7 @@ internal partial class WorkflowStateMachineFactory : IAbstractStateMachineFactor
         
         // Modes other than Configuration do not identify or check against a settings file. The
         // three matching steps are dropped from the graph.
-        if (workflowStorage.ConfigurationMode != ConfigurationMode.Configuration)
+        if (workflowStorage.ConfigurationMode != DeviceConfigurationMode.Configuration)
         {
             stateMachine.ModifyTransition(CHECK_SCHEDULE, TransitionType.OnSuccess, ENTER_BATCH_SIZE);
 

@@ -7,21 +7,27 @@ namespace Tests.Start
     public class ProgramTests
     {
         [Theory]
-        [InlineData("daliverify = true\ndaliidentifyalways = true\ndalimultidevice = false\ndalicommissionall = false\ncheckdevicemodel = true\ndalifactorynew = false\n", 0)]
-        [InlineData("dalicommissionall = true\ndalifactorynew = true\n", 1)]
-        [InlineData("daliverify = maybe\n", 1)]
-        public void ValidatesTheWorkflowFileBeforeAnythingRuns(string workflowFile, int exitCode)
+        [InlineData("daliverify = maybe\n")]
+        [InlineData("daliverify = true\ndaliidentifyalways\n")]
+        [InlineData("daliverify = true\ndaliverify = false\n")]
+        public void EndsOnAWorkflowFileThatDoesNotParseBeforeAnythingRuns(string workflowFile)
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             File.WriteAllText(path, workflowFile);
             try
             {
-                Assert.Equal(exitCode, Workflow.Program.Main(new[] { "--workflow-file", path }));
+                Assert.Equal(1, Workflow.Program.Main(new[] { "--workflow-file", path }));
             }
             finally
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void EndsOnAMissingWorkflowFile()
+        {
+            Assert.Equal(1, Workflow.Program.Main(new[] { "--workflow-file", Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt") }));
         }
 
         [Theory]

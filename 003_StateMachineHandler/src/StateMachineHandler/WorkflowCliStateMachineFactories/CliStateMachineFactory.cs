@@ -31,7 +31,7 @@ namespace StateMachineHandler.WorkflowCliStateMachineFactories
                 _currentStateMachineFactory = new DeviceStateMachineFactory();
                 return;
             }
-            else if (workflowStorage.CommunicationType == CommType.Device)
+            else if (workflowStorage.CommunicationType == CommType.Dali)
             {
                 // A null or empty scheduler file path selects the sequence without schedule steps;
                 // any other value selects the schedule sequence.
@@ -43,12 +43,12 @@ namespace StateMachineHandler.WorkflowCliStateMachineFactories
                 _currentStateMachineFactory = new SchedulerStateMachineFactory();
                 return;
             }
-            else if (workflowStorage.CommunicationType == CommType.Zigbee)
+            else if (workflowStorage.CommunicationType == CommType.Nfc)
             {
                 _currentStateMachineFactory = new NfcCliStateMachineFactory();
                 return;
             }
-            // Reached for any communication type other than Device or Zigbee when IdentifyOnly is
+            // Reached for any communication type other than Dali or Nfc when IdentifyOnly is
             // false; the invalid value is reported as its integer form.
             throw new InvalidEnumArgumentException(Strings.LocalizedText,
                     (int)workflowStorage.CommunicationType,

@@ -30,11 +30,11 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
 
         public WorkflowStateMachineFactory(CommType commType, ExecutionDone executionDone, DeviceConfigurationMode deviceConfigurationMode)
         {
-            // Checked first, so a non-Standard comm type in Normal mode goes here even for Device
-            // or Zigbee; the mode-specific branches below only see runs finished elsewhere or
+            // Checked first, so a non-Standard comm type in Normal mode goes here even for Dali
+            // or Nfc; the mode-specific branches below only see runs finished elsewhere or
             // non-Normal modes.
             if ((executionDone == ExecutionDone.Devicelayer || executionDone == default(ExecutionDone)) &&
-                deviceConfigurationMode == DeviceConfigurationMode.Normal &&
+                deviceConfigurationMode == DeviceConfigurationMode.Unlimited &&
                 commType != CommType.Standard)
             {
                 _currentStateMachineFactory = new SelectFeatureFileStateMachineFactory();
@@ -43,16 +43,16 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             {
                 _currentStateMachineFactory = new WorkflowStateMachineFactory2();
             }
-            else if (commType.Equals(CommType.Device))
+            else if (commType.Equals(CommType.Dali))
             {
-                if (deviceConfigurationMode == DeviceConfigurationMode.Normal)
+                if (deviceConfigurationMode == DeviceConfigurationMode.Unlimited)
                     _currentStateMachineFactory = new DeviceConfigurationModifier();
                 else
                     _currentStateMachineFactory = new global::WorkflowStateMachineFactory();
             }
-            else if (commType.Equals(CommType.Zigbee))
+            else if (commType.Equals(CommType.Nfc))
             {
-                if (deviceConfigurationMode == DeviceConfigurationMode.Normal)
+                if (deviceConfigurationMode == DeviceConfigurationMode.Unlimited)
                     _currentStateMachineFactory = new ConfigurationStateMachineModifier();
                 else
                     _currentStateMachineFactory = new FullWorkflowStateMachineFactory();
@@ -60,7 +60,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             }
             else
             {
-                // Reached for any comm type other than Standard, Device or Zigbee once the first
+                // Reached for any comm type other than Standard, Dali or Nfc once the first
                 // branch has not matched.
                 throw new ArgumentOutOfRangeException(nameof(commType), Strings.LocalizedText);
             }
