@@ -30,8 +30,8 @@ namespace WorkflowActivities.Workflow
             else
             {
                 IMessagePurpose purpose;
-                // Choosing the next device ends with CancelPurpose rather than success, so any
-                // other user action counts as finishing.
+                // Cancel ends with CancelPurpose; any other user action, such as choosing the next
+                // device, ends with success.
                 if(_activityContent.UserAction == UserAction.Cancel) { purpose = new CancelPurpose(); }
                 else { purpose = new SuccessPurpose(); }
                 InvokeDone(purpose);
