@@ -38,6 +38,32 @@ namespace CommLayer
         /// </summary>
         internal abstract Result Transmit(NetworkNode node, int[] cmdIds, byte[] data, out byte[] answers);
 
+        /// <summary>
+        /// Sends one frame and adds its answer to answered; a query that gets no answer turns
+        /// result into a time-out. Returns false, with the interface's result, when the frame
+        /// could not be sent.
+        /// </summary>
+        protected bool SendFrame(byte[] frame, string commandType, List<byte> answered, ref Result result)
+        {
+            byte[] answer;
+            var sent = Handler.Send(frame, out answer);
+            if (sent != Result.OK)
+            {
+                result = sent;
+                return false;
+            }
+
+            if (answer != null)
+            {
+                answered.AddRange(answer);
+            }
+            else if (commandType == Commands.QUERY)
+            {
+                result = Result.CommunicationTimeOut;
+            }
+            return true;
+        }
+
         public ConnectionResult Connect()
         {
             return Version.Parse(GetVersion()) < MinimumFirmwareVersion ? ConnectionResult.IncorrectFirmware : ConnectionResult.OK;

@@ -90,21 +90,10 @@ namespace CommLayer
                     frame = new[] { addressByte, (byte)cmdId };
                 }
 
-                byte[] answer;
-                var sent = Handler.Send(frame, out answer);
-                if (sent != Result.OK)
+                if (!SendFrame(frame, type, answered, ref result))
                 {
                     answers = answered.ToArray();
-                    return sent;
-                }
-
-                if (answer != null)
-                {
-                    answered.AddRange(answer);
-                }
-                else if (type == Commands.QUERY)
-                {
-                    result = Result.CommunicationTimeOut;
+                    return result;
                 }
             }
 

@@ -55,21 +55,10 @@ namespace CommLayer
                 }
 
                 var frame = new[] { (byte)cmdId }.Concat(data ?? new byte[0]).ToArray();
-                byte[] answer;
-                var sent = Handler.Send(frame, out answer);
-                if (sent != Result.OK)
+                if (!SendFrame(frame, type, answered, ref result))
                 {
                     answers = answered.ToArray();
-                    return sent;
-                }
-
-                if (answer != null)
-                {
-                    answered.AddRange(answer);
-                }
-                else if (type == Commands.QUERY)
-                {
-                    result = Result.CommunicationTimeOut;
+                    return result;
                 }
             }
 
