@@ -55,7 +55,7 @@ namespace Scheduler
         /// <summary>
         ///     配置的数据是否已正确解析
         /// </summary>
-        private bool _dataCorrectlyParsed;
+        private bool _dataCorrectlyParsed = true;
 
         /// <summary>
         ///     写入的数据
@@ -235,6 +235,11 @@ namespace Scheduler
 
             return text;
         }
+
+        /// <summary>
+        ///     配置的数据是否已正确解析
+        /// </summary>
+        public override bool IsValid() => _dataCorrectlyParsed;
 
         // 自定义私有方法
 

@@ -52,12 +52,8 @@ namespace Scheduler
                 schedule = new Schedule(showMemoryBankDetails, commandsDictionary)
                 {
                     FileVersion = 0,
+                    Items = scheduleItems.ToArray(),
                 };
-
-                foreach (var item in scheduleItems)
-                {
-                    schedule.ScheduleItems.AddLast(item);
-                }
             }
             finally
             {

@@ -106,6 +106,8 @@ namespace Tests.Scheduler
             item.Data = data;
 
             Assert.Equal(expected, System.BitConverter.ToString(item.DataArray));
+            Assert.Equal(error == null, item.IsValid());
+            Assert.Equal(error == null, new Schedule { Items = new ScheduleItem[] { new DcItem(), item } }.IsValid);
             if (error == null)
             {
                 Assert.Empty(errors);

@@ -77,20 +77,6 @@ namespace Tests.Scheduler
         }
 
         [Fact]
-        public void FailedVerifyStopsTheRunBeforeTheNextItem()
-        {
-            var schedule = NewSchedule(
-                Dc(DcItem.DcItemType.Verify, "Luminaire", "Gtin", 6, "1,2,3,4,5,6"),
-                Cmd(DTR0, "100"),
-                Cmd(SET_MAX_LEVEL));
-
-            _bus.Run(Executor(schedule));
-
-            Assert.Equal(new[] { "Data container verify failed: the data differs." }, _errors);
-            Assert.Equal(254, _bus.Driver.MaxLevel);
-        }
-
-        [Fact]
         public void PauseHoldsBetweenItemsAndStopEndsTheRun()
         {
             var schedule = NewSchedule(new BeginForItem { MaxCount = 10000 }, new CmdItem { CmdId = QUERY_MAX_LEVEL, TimeOut = 5 }, new EndForItem());

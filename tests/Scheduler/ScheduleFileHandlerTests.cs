@@ -63,6 +63,10 @@ namespace Tests.Scheduler
             Assert.Equal(4, loaded.FileVersion);
             Assert.Equal(new[] { typeof(CmdItem), typeof(EndForItem) }, loaded.Items.Select(i => i.GetType()));
             Assert.Equal("DTR0 (data)", ((CmdItem)loaded.Items[0]).CmdName);
+            var changed = 0;
+            loaded.ScheduleItemChanged += (s, e) => changed++;
+            ((CmdItem)loaded.Items[0]).Data = "8";
+            Assert.NotEqual(0, changed);
         }
 
         [Theory]

@@ -123,6 +123,22 @@ namespace Tests.Scheduler
         }
 
         [Fact]
+        public void FailedVerifyEndsTheRunAsAFailureBeforeTheNextItem()
+        {
+            _content.SchedulerFileLocation = Save("verify.xml",
+                Dc(DcItem.DcItemType.Verify, "Luminaire", "Gtin", 6, "1,2,3,4,5,6"), Cmd(257, "100"), Cmd(42));
+
+            Run(LOAD);
+
+            const string message = "Data container verify failed: the data differs.";
+            Assert.Equal(ExitCode.ActivityFailed, _content.LastExitCode);
+            Assert.True(_content.EarlierActivityFailed);
+            Assert.Equal(Tuple.Create("ErrorWhileExecutingSchedule", message), _content.StepAndGuiMessage);
+            Assert.Contains(message, _log);
+            Assert.Equal(254, _bus.Driver.MaxLevel);
+        }
+
+        [Fact]
         public void MissingFileFailsTheLoadWithAnEmptySet()
         {
             _content.SchedulerFileLocation = Path.Combine(_folder, "missing.xml");

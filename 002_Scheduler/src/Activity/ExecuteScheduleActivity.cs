@@ -20,6 +20,7 @@ namespace Scheduler.Activity
         private ScheduleExecutor _runningExecutor;
         private readonly WaitPulse _waitPulse = new WaitPulse();
         private Dictionary<ScheduleFileTypes, ScheduleExecutor> _schedulersExecutor;
+        private volatile bool _scheduleFailed;
 
         public ExecuteScheduleActivity(IExecuteScheduleActivityContent activityContent, bool waitForUserInput) :
             base(activityContent, waitForUserInput)
@@ -54,6 +55,7 @@ namespace Scheduler.Activity
 
             // A fresh dictionary and fresh executors on every reset, so handlers and state from an
             // earlier run do not carry over.
+            _scheduleFailed = false;
             _schedulersExecutor = new Dictionary<ScheduleFileTypes, ScheduleExecutor>();
             foreach (var item in _activityContent.Schedules)
             {
@@ -82,8 +84,14 @@ namespace Scheduler.Activity
                         return;
                     }
 
-                    // Blocks until a state change finds every executor stopped.
+                    // Blocks until a state change finds every executor stopped, or an error of
+                    // the schedule (also one that Start raised) ends the activity unsuccessfully.
                     _waitPulse.Wait();
+                    if (_scheduleFailed)
+                    {
+                        HandleDone(false);
+                        return;
+                    }
                 }
             }
             // Runs after the loop even if the last state change already called HandleDone, so done
@@ -97,6 +105,7 @@ namespace Scheduler.Activity
             // subscribed once per run.
             schedule.ScheduleStateChanged += Scheduler_ScheduleStateChanged;
             schedule.ScheduleItemExecuted += Scheduler_ScheduleItemExecuted;
+            schedule.ScheduleErrorMessage += Scheduler_ScheduleErrorMessage;
             try
             {
                 // The device tree is read from the layout of the communication type current at
@@ -163,10 +172,21 @@ namespace Scheduler.Activity
             // Last() follows dictionary enumeration order, the same order RunActivity walked, so
             // only the final executor's stop finishes the activity from this handler.
             var current = _schedulersExecutor.Last();
-            if (sender == current.Value)
+            if (sender == current.Value && !_scheduleFailed)
             {
                 HandleDone(true);
             }
+        }
+
+        private void Scheduler_ScheduleErrorMessage(object sender, ScheduleStoppedEventArgs e)
+        {
+            InvokeLoggableEvent(e.Message, LoggableEventArgs.Levels.Error);
+            _activityContent.LastExitCode = ExitCode.ActivityFailed;
+            _activityContent.StepAndGuiMessage = new Tuple<string, string>(
+                Enum.GetName(typeof(SchedulerActivityStep), SchedulerActivityStep.ErrorWhileExecutingSchedule),
+                e.Message);
+            _scheduleFailed = true;
+            _waitPulse.Pulse();
         }
 
         private bool IsCurrentTypeCommand(int cmdId)
@@ -216,6 +236,7 @@ namespace Scheduler.Activity
             {
                 typeSchedule.Value.ScheduleStateChanged -= Scheduler_ScheduleStateChanged;
                 typeSchedule.Value.ScheduleItemExecuted -= Scheduler_ScheduleItemExecuted;
+                typeSchedule.Value.ScheduleErrorMessage -= Scheduler_ScheduleErrorMessage;
             }
 
             if (success)
