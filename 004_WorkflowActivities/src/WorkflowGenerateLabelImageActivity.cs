@@ -143,8 +143,11 @@ namespace WorkflowActivities
 
             itemsToDisplay.Add(LabelContentItem.QrCode);
 
-            // The QR value is the first unique id and may be null when the list is empty.
-            itemContent.Add(LabelContentItem.QrCode, _activityContent.UniqueDeviceIds.FirstOrDefault());
+            // The QR value is chosen as the id line's: the first unique id (null when the list is
+            // empty) with one id, the write device's identifier with more.
+            itemContent.Add(LabelContentItem.QrCode, _activityContent.UniqueDeviceIds.Count > 1
+                ? ((NodeInfo)_activityContent.WriteDevice.Node.NodeInfo).DeviceIdentifier
+                : _activityContent.UniqueDeviceIds.FirstOrDefault());
         }
         /// <summary>
         /// Adds the formatted value and unit of the chosen feature, but only when that feature was

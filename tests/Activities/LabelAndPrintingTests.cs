@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using CommLayerInterface;
+using LblModule;
 using NetworkLayout;
 using WorkflowActivities;
 using WorkflowActivities.Exceptions;
@@ -50,6 +52,16 @@ namespace Tests.Activities
                 Assert.Null(Storage.LabelImage);
                 Assert.Equal(Tuple.Create("LabelCreationError", ((int)ErrorCode.LabelImageCouldNotBeCreated).ToString()), Storage.StepAndGuiMessage);
             }
+        }
+
+        [Fact]
+        public void WithMoreIdsTheQrCodeCarriesTheWriteDevicesId()
+        {
+            var id = ((NodeInfo)Identify(CommType.Dali).Node.NodeInfo).DeviceIdentifier;
+            Storage.UniqueDeviceIds.AddRange(new[] { "00172A3B4C5D6E99", id });
+            Storage.LabelPrintingPrintQrCode = true;
+
+            Assert.Equal(id, LabelContent.Of(Storage)[LabelContentItem.QrCode]);
         }
 
         [Theory]
@@ -106,6 +118,22 @@ namespace Tests.Activities
             Environment.SetEnvironmentVariable(PRINTER_VARIABLE, folder);
             Storage.LabelPrintingEnablePrinter = true;
             Storage.LabelPrintingSelectedPrinter = PRINTER;
+        }
+    }
+
+    /// <summary>
+    /// The label content that the workflow's label image step determines from a storage.
+    /// </summary>
+    internal class LabelContent : WorkflowGenerateLabelImageActivity
+    {
+        private LabelContent(IGenerateLabelImageActivityContent content) : base(content, false)
+        {
+        }
+
+        public static Dictionary<LabelContentItem, string> Of(IGenerateLabelImageActivityContent content)
+        {
+            new LabelContent(content).DetermineLabelContent(out _, out var itemContent);
+            return itemContent;
         }
     }
 }
