@@ -156,6 +156,41 @@ namespace Tests.Gui
         }
 
         /// <summary>
+        /// The same driver stays on the reader for the second device of a batch of two: the unique
+        /// id check refuses it; the first device's label holds its id.
+        /// </summary>
+        [Fact]
+        public void NfcBatchRefusesTheSameDriverTheSecondTime()
+        {
+            var storage = NewStorage(CommType.Nfc, "features-nfc.xml");
+            storage.BatchSize = 2;
+            storage.CheckUniqueId = true;
+            storage.LabelPrintingPrintDeviceUniqueId = true;
+            SimulatedNfcReader reader = null;
+            SimulatedDriver driver = null;
+            // The user lifts the driver off the reader after the first device and lays it back.
+            var gui = new Gui(storage).Answer(Step.WaitForDevice, UserAction.None)
+                .Answer(Step.WaitForDeviceLeave, UserAction.None, () =>
+                {
+                    var layer = storage.CommunicationManager.GetCurrentCommunicationLayer;
+                    reader = (SimulatedNfcReader)layer.GetType().GetProperty("Handler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(layer);
+                    driver = reader.Driver;
+                    reader.Driver = null;
+                })
+                .Answer(Step.WaitForDevice, UserAction.None, () => reader.Driver = driver);
+
+            gui.Run(CommType.Nfc, ExecutionDone.Sequence, DeviceConfigurationMode.BatchSize, false, Step.UniqueIdCheckFailure);
+
+            var second = gui.Path.LastIndexOf(Step.UniqueIdCheck);
+            Assert.True(second > gui.Path.IndexOf(Step.WaitForDeviceLeave));
+            Assert.Equal(Step.UniqueIdCheckFailure, gui.Path[second + 1]);
+            Assert.Contains("The device has already been configured.", storage.StepAndGuiMessage.Item2);
+            var id = BitConverter.ToString(SimulatedDaliBus.Load().NfcDriver.UniqueId).Replace("-", string.Empty);
+            Assert.Equal(new[] { id }, storage.UniqueDeviceIds);
+            Assert.Equal(id, Tests.Activities.LabelContent.Of(storage)[LblModule.LabelContentItem.Id]);
+        }
+
+        /// <summary>
         /// In Normal (Unlimited) mode the NFC flow is ConfigurationStateMachineModifier's: a cancel
         /// goes back to preparing the system. The user first asks to enter the batch size again
         /// (No), then cancels, then confirms.

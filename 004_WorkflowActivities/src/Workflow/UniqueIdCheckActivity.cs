@@ -52,6 +52,13 @@ namespace WorkflowActivities.Workflow
                 }
             }
 
+            // A device that passes is recorded, so the check refuses it the next time and the
+            // label prints its id.
+            if (_activityContent.NodeInfo != null)
+            {
+                _activityContent.UniqueDeviceIds.Add(((NodeInfo)_activityContent.NodeInfo).DeviceIdentifier);
+            }
+
             TerminateAsSuccessful();
         }
 
