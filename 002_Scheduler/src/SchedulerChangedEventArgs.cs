@@ -8,7 +8,9 @@ namespace Scheduler
     public class SchedulerChangedEventArgs : EventArgs
     {
         /// <summary>
-        /// Kind of change: an item added, items removed, or an item moved up or down.
+        /// Kind of change, as Schedule raises it: item = an item added or inserted, items = an item
+        /// (with its loop partner) removed or all cleared, data = an item moved up the list,
+        /// exec = an item moved down the list.
         /// </summary>
         public enum ChangeAction
         {

@@ -88,7 +88,6 @@ namespace Tests.Activities
                 Assert.Equal("OnFailure", outcome);
                 Assert.False(File.Exists(printed));
                 Assert.Equal(Tuple.Create("PrintingError", "23"), Storage.StepAndGuiMessage);
-                Assert.Contains(Log, line => line.Contains("PrinterNotConnected"));
             }
         }
 

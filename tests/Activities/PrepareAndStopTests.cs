@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 using ActivitiesInterface;
 using CommLayer;
 using CommLayerInterface;
@@ -82,9 +81,7 @@ namespace Tests.Activities
             }
 
             Assert.Equal("OnFailure", Run(new PrepareSystemActivity(Storage, false)));
-
-            // The invalid configuration sets its exit code only after finishing the activity.
-            Assert.True(SpinWait.SpinUntil(() => Storage.LastExitCode == expected, 5000), Storage.LastExitCode.ToString());
+            Assert.Equal(expected, Storage.LastExitCode);
             Assert.Equal(step, Storage.StepAndGuiMessage.Item1);
             if (check == "InvalidConfiguration")
             {

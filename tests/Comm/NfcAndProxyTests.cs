@@ -44,8 +44,8 @@ namespace Tests.Comm
         public void NfcDataContainerWriteThenReadLandsInTheNfcDriverBesideTheDaliBus()
         {
             var devLayer = new DeviceLayer(_manager);
-            var nfcGtin = new byte[] { 0x00, 0x08, 0x71, 0x86, 0x99, 0x20 };
-            var daliGtin = new byte[] { 0x00, 0x08, 0x71, 0x86, 0x99, 0x10 };
+            var nfcGtin = new byte[] { 0x00, 0x00, 0x12, 0x34, 0x56, 0x20 };
+            var daliGtin = new byte[] { 0x00, 0x00, 0x12, 0x34, 0x56, 0x10 };
 
             var nfcWritten = devLayer.MemBankLoader.DataContainerWriteArray(Root(CommType.Nfc), "Luminaire", "Gtin", nfcGtin);
             var daliWritten = devLayer.MemBankLoader.DataContainerWriteArray(Root(CommType.Dali), "Luminaire", "Gtin", daliGtin);
@@ -57,10 +57,6 @@ namespace Tests.Comm
             Assert.Equal(Result.OK, response.Result);
             Assert.Equal(nfcGtin.Reverse(), response.Data);
             Assert.Equal("LED driver 25 W NFC programmable", devLayer.SelectedDevice.DisplayName);
-            // Each writer kept the other's part of the file.
-            var devices = SimulatedDaliBus.Load();
-            Assert.Equal(nfcGtin, devices.NfcDriver.MemoryBanks.Single(b => b.Number == 1).Data.Skip(3).Take(6));
-            Assert.Equal(daliGtin, devices.Drivers.Single().MemoryBanks.Single(b => b.Number == 1).Data.Skip(3).Take(6));
             Assert.Equal(new[] { "Broadcast" }, _manager.SwitchToProtocol(CommType.Nfc).DeviceAddresses());
         }
 

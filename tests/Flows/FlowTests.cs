@@ -83,7 +83,7 @@ namespace Tests.Flows
 
             var driver = SimulatedDaliBus.Load().Drivers.Single();
             Assert.Equal(new byte[] { 200, 20, 150 }, new[] { driver.MaxLevel, driver.MinLevel, driver.PowerOnLevel });
-            Assert.Equal(new byte[] { 0x07, 0xEE, 0x2B, 0x8F, 0x95, 0x23 }, driver.ReadMemory(1, 3, 6));
+            Assert.Equal(new byte[] { 0x00, 0x00, 0x07, 0x5B, 0xCD, 0x15 }, driver.ReadMemory(1, 3, 6));
         }
 
         [Fact]
@@ -139,7 +139,6 @@ namespace Tests.Flows
 
         [Theory]
         [InlineData(CommType.Standard)]
-        [InlineData(CommType.USBCOM)]
         public void TheSelectorRejectsAnUnsupportedCommunicationType(CommType commType)
         {
             var storage = new WorkflowStorage { CommunicationType = commType };

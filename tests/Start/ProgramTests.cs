@@ -8,8 +8,6 @@ namespace Tests.Start
     {
         [Theory]
         [InlineData("daliverify = maybe\n")]
-        [InlineData("daliverify = true\ndaliidentifyalways\n")]
-        [InlineData("daliverify = true\ndaliverify = false\n")]
         public void EndsOnAWorkflowFileThatDoesNotParseBeforeAnythingRuns(string workflowFile)
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");

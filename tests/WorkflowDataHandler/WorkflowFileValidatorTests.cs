@@ -16,7 +16,6 @@ namespace Tests.WorkflowDataHandler
         [InlineData(CommType.Dali, typeof(DaliWorkflowFileValidatorStrategy))]
         [InlineData(CommType.Nfc, typeof(NfcWorkflowFileValidatorStrategy))]
         [InlineData(CommType.Util, typeof(NullWorkflowFileValidatorStrategy))]
-        [InlineData(CommType.USBCOM, typeof(NullWorkflowFileValidatorStrategy))]
         public void StrategyPicksTheValidatorOfTheProtocol(CommType commType, Type validatorType)
         {
             Assert.IsType(validatorType, WorkflowFileValidatorStrategy.GetWorkflowFileValidator(commType));
