@@ -104,25 +104,7 @@ namespace WorkflowActivities
             {
                 itemsToDisplay.Add(LabelContentItem.Id);
 
-                int itemNumber = 0;
-
-                // With a single id (or none) the first entry of UniqueDeviceIds is used; with more
-                // than one, the identifier of the write device's node is used instead.
-                if (_activityContent.UniqueDeviceIds.Count > 1)
-                {
-                    itemNumber = 1;
-                }
-
-                string uniqueIdentifierNumber = itemNumber.Equals(0)
-                    ? _activityContent.UniqueDeviceIds.FirstOrDefault()
-                    : ((NodeInfo)_activityContent.WriteDevice.Node.NodeInfo).DeviceIdentifier;
-
-                // FirstOrDefault yields null on an empty list; an empty string keeps the length
-                // check below from throwing.
-                if (uniqueIdentifierNumber == null)
-                {
-                    uniqueIdentifierNumber = string.Empty;
-                }
+                string uniqueIdentifierNumber = DetermineUniqueIdentifierNumber();
 
                 // For example a 16-character id is printed as is, while a 17-character id prints
                 // the localized text.
@@ -143,11 +125,36 @@ namespace WorkflowActivities
 
             itemsToDisplay.Add(LabelContentItem.QrCode);
 
-            // The QR value is chosen as the id line's: the first unique id (null when the list is
-            // empty) with one id, the write device's identifier with more.
-            itemContent.Add(LabelContentItem.QrCode, _activityContent.UniqueDeviceIds.Count > 1
-                ? ((NodeInfo)_activityContent.WriteDevice.Node.NodeInfo).DeviceIdentifier
-                : _activityContent.UniqueDeviceIds.FirstOrDefault());
+            // The QR value is the id that the id line is chosen from; an empty one gives no QR code.
+            itemContent.Add(LabelContentItem.QrCode, DetermineUniqueIdentifierNumber());
+        }
+
+        /// <summary>
+        /// The device id of the label, empty when there is none.
+        /// </summary>
+        private string DetermineUniqueIdentifierNumber()
+        {
+            int itemNumber = 0;
+
+            // With a single id (or none) the first entry of UniqueDeviceIds is used; with more
+            // than one, the identifier of the write device's node is used instead.
+            if (_activityContent.UniqueDeviceIds.Count > 1)
+            {
+                itemNumber = 1;
+            }
+
+            string uniqueIdentifierNumber = itemNumber.Equals(0)
+                ? _activityContent.UniqueDeviceIds.FirstOrDefault()
+                : ((NodeInfo)_activityContent.WriteDevice.Node.NodeInfo).DeviceIdentifier;
+
+            // FirstOrDefault yields null on an empty list; an empty string keeps the length
+            // check of the id line from throwing.
+            if (uniqueIdentifierNumber == null)
+            {
+                uniqueIdentifierNumber = string.Empty;
+            }
+
+            return uniqueIdentifierNumber;
         }
         /// <summary>
         /// Adds the formatted value and unit of the chosen feature, but only when that feature was

@@ -33,30 +33,24 @@ namespace WorkflowActivities.Workflow
         protected override void RunActivity()
         {
             // With the check off, or with no node info, the device always passes.
-            if (_activityContent.CheckUniqueId)
-            {
-                if (_activityContent.NodeInfo != null)
-                {
-                    // The cast throws if NodeInfo holds anything other than a NodeInfo.
-                    var deviceIdentifier = ((NodeInfo)_activityContent.NodeInfo).DeviceIdentifier;
-
-                    if (_activityContent.UniqueDeviceIds.Contains(deviceIdentifier))
-                    {
-                        // A duplicate ends unsuccessfully straight away; unlike the other
-                        // activities this one does not wait for operator input here.
-                        ShowUserErrorMessageAndHandleUserInput(UniqueIdCheckActivityStep.UniqueIdCheckFailure,
-                                                               ExitCode.GenericError,
-                                                               Languages.PrefixWithErrorNumber(ComponentStrings.WorkflowCore_Activity_UniqueIdCheckActivity_DeviceAlreadyConfigured));
-                        return;
-                    }
-                }
-            }
-
-            // A device that passes is recorded, so the check refuses it the next time and the
-            // label prints its id.
             if (_activityContent.NodeInfo != null)
             {
-                _activityContent.UniqueDeviceIds.Add(((NodeInfo)_activityContent.NodeInfo).DeviceIdentifier);
+                // The cast throws if NodeInfo holds anything other than a NodeInfo.
+                var deviceIdentifier = ((NodeInfo)_activityContent.NodeInfo).DeviceIdentifier;
+
+                if (_activityContent.CheckUniqueId && _activityContent.UniqueDeviceIds.Contains(deviceIdentifier))
+                {
+                    // A duplicate ends unsuccessfully straight away; unlike the other
+                    // activities this one does not wait for operator input here.
+                    ShowUserErrorMessageAndHandleUserInput(UniqueIdCheckActivityStep.UniqueIdCheckFailure,
+                                                           ExitCode.GenericError,
+                                                           Languages.PrefixWithErrorNumber(ComponentStrings.WorkflowCore_Activity_UniqueIdCheckActivity_DeviceAlreadyConfigured));
+                    return;
+                }
+
+                // A device that passes is recorded, so the check refuses it the next time and the
+                // label prints its id.
+                _activityContent.UniqueDeviceIds.Add(deviceIdentifier);
             }
 
             TerminateAsSuccessful();
