@@ -1,5 +1,6 @@
 using System;
 using ActivitiesInterface;
+using FeatureGenerics.DataHandler;
 using Languages;
 using Languages.Resources;
 
@@ -22,9 +23,11 @@ namespace DevLayer.Activity
 
         public override string Name => DeviceActivitiesStrings.SetAccessLevelActivity_Name;
 
+        protected virtual AccessLevelActivityStep Step => AccessLevelActivityStep.SetAccessLevel;
+
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(AccessLevelActivityStep), AccessLevelActivityStep.SetAccessLevel));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(AccessLevelActivityStep), Step));
         }
 
         protected override void RunActivity()
@@ -42,17 +45,29 @@ namespace DevLayer.Activity
                 return;
             }
 
+            if (ChangeAccessLevel(oemWriteProtection))
+            {
+                InvokeDone(new SuccessPurpose());
+            }
+        }
+
+        /// <summary>
+        /// Enters the password of this step on the write device; false, after failing the step,
+        /// when the device did not change its access level.
+        /// </summary>
+        protected virtual bool ChangeAccessLevel(OemWriteProtection oemWriteProtection)
+        {
             var accessLevel = DeviceAccess.EnterPassword(_activityContent.DevLayer, _activityContent.WriteDevice.Node, oemWriteProtection.Password);
             if (accessLevel.GetValueOrDefault() == 0)
             {
                 Fail(AccessLevelActivityStep.AccessLevelError, ExitCode.AccessDenied, DeviceActivitiesStrings.AccessLevelNotRaised);
-                return;
+                return false;
             }
 
-            InvokeDone(new SuccessPurpose());
+            return true;
         }
 
-        private void Fail(AccessLevelActivityStep step, ExitCode exitCode, string message)
+        protected void Fail(AccessLevelActivityStep step, ExitCode exitCode, string message)
         {
             InvokeLoggableEvent(message, LoggableEventArgs.Levels.Error);
             _activityContent.LastExitCode = exitCode;
