@@ -5,7 +5,6 @@
 // CommLayer.NfcCommands and its data: INVENTORY answers the driver's unique id, READ MEMORY
 // (bank, offset, length) the bytes read, WRITE MEMORY (bank, offset, bytes) the bytes written.
 
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using CommLayer;
@@ -14,7 +13,7 @@ using DaliCommunicationModule;
 
 namespace NfcCommunication
 {
-    public class SimulatedNfcReader : ICommHandler
+    public class SimulatedNfcReader : SimulatedCommHandler
     {
         public const string NAME = "Simulated NFC reader";
         public const string PORT = "COM4";
@@ -23,6 +22,7 @@ namespace NfcCommunication
         private readonly bool _debugMode;
 
         private SimulatedNfcReader(SimulatedDriver driver, string path, bool debugMode)
+            : base("Reader", NAME, NAME, PORT, "1.2")
         {
             Driver = driver;
             _path = path;
@@ -33,42 +33,6 @@ namespace NfcCommunication
         /// The driver on the reader; null while none lies on it.
         /// </summary>
         public SimulatedDriver Driver { get; set; }
-
-        public string FirmwareVersion { get; set; } = "1.2";
-
-        /// <summary>
-        /// The data of the last control command of each number.
-        /// </summary>
-        public Dictionary<int, byte[]> ControlValues { get; } = new Dictionary<int, byte[]>();
-
-        /// <summary>
-        /// This one reader, with its one port.
-        /// </summary>
-        public CommunicationSetting Settings => new CommunicationSetting
-        {
-            Groups = new[]
-            {
-                new CommunicationSettingGroup
-                {
-                    Values = new[]
-                    {
-                        new ItemValue
-                        {
-                            Name = "Reader",
-                            Items = new[]
-                            {
-                                new ItemValue
-                                {
-                                    Name = NAME,
-                                    Value = NAME,
-                                    Items = new[] { new ItemValue { Name = "Port", Items = new[] { new ItemValue { Name = PORT, Value = PORT } } } }
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-        };
 
         /// <summary>
         /// Reads the driver on the reader from the simulated devices file, adding the default one
@@ -103,7 +67,7 @@ namespace NfcCommunication
             return driver;
         }
 
-        public Result Send(byte[] forwardFrame, out byte[] answer)
+        public override Result Send(byte[] forwardFrame, out byte[] answer)
         {
             answer = null;
             switch (forwardFrame[0])
@@ -132,11 +96,6 @@ namespace NfcCommunication
             }
 
             return Result.OK;
-        }
-
-        public void SendControlCommand(int command, byte[] data)
-        {
-            ControlValues[command] = data;
         }
     }
 }
