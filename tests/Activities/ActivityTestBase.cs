@@ -15,6 +15,7 @@ using FeatureGenerics.FileHandler;
 using FeaturesHandler;
 using FeaturesHandler.MasterFeatureHandler;
 using NfcCommunication;
+using StateMachineHandler;
 using WorkflowActivities.Storage;
 using WorkflowDataHandler;
 using Xunit;
@@ -82,7 +83,7 @@ namespace Tests.Activities
                 machine.ModifyTransition("Activity", type, type.ToString());
             }
 
-            var executor = new RunExecutor(machine);
+            var executor = new WorkflowExecutor(machine);
             executor.LoggableEvent += (s, e) => { lock (log) { log.Add(e.Message); } };
 
             Assert.True(Task.Run(() => executor.Execute()).Wait(30000));
@@ -148,7 +149,7 @@ namespace Tests.Activities
         /// <summary>
         /// The step a run reaches through the outcome it is named after; it only records that.
         /// </summary>
-        private class Outcome : Activity
+        internal class Outcome : Activity
         {
             private readonly string _name;
             private readonly List<string> _reached;
@@ -169,17 +170,6 @@ namespace Tests.Activities
             {
                 _reached.Add(_name);
                 InvokeDone(new SuccessPurpose());
-            }
-        }
-
-        private class RunExecutor : Executor
-        {
-            public RunExecutor(StateMachine stateMachine) : base(stateMachine)
-            {
-            }
-
-            protected override void SetExecutionDoneReason()
-            {
             }
         }
     }

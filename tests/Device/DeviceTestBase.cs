@@ -14,6 +14,7 @@ using DevLayer.Activity;
 using FeaturesHandler;
 using HWProfile;
 using NfcCommunication;
+using StateMachineHandler;
 using WorkflowActivities.Storage;
 using WorkflowDataHandler;
 using Xunit;
@@ -88,10 +89,10 @@ namespace Tests.Device
             });
             foreach (var outcome in Outcomes)
             {
-                stateMachine.AddTransition(outcome, new Transition(new Outcome(Storage, outcome, reached)));
+                stateMachine.AddTransition(outcome, new Transition(new Tests.Activities.ActivityTestBase.Outcome(Storage, outcome, reached)));
             }
 
-            var executor = new TestExecutor(stateMachine);
+            var executor = new WorkflowExecutor(stateMachine);
             executor.LoggableEvent += (sender, e) => Log.Add(e.Message);
             var run = Task.Run(() => executor.Execute());
             if (whileRunning != null)
@@ -102,43 +103,6 @@ namespace Tests.Device
 
             Assert.True(run.Wait(10000));
             return reached.Single();
-        }
-
-        private class TestExecutor : Executor
-        {
-            public TestExecutor(StateMachine stateMachine)
-                : base(stateMachine)
-            {
-            }
-
-            protected override void SetExecutionDoneReason()
-            {
-            }
-        }
-
-        private class Outcome : ActivitiesInterface.Activity
-        {
-            private readonly string _name;
-            private readonly List<string> _reached;
-
-            public Outcome(IActivityContent content, string name, List<string> reached)
-                : base(content, false)
-            {
-                _name = name;
-                _reached = reached;
-            }
-
-            public override string Name => _name;
-
-            protected override void ResetActivity()
-            {
-            }
-
-            protected override void RunActivity()
-            {
-                _reached.Add(_name);
-                InvokeDone(new SuccessPurpose());
-            }
         }
     }
 }

@@ -14,6 +14,7 @@ using FeaturesHandler;
 using FeaturesHandler.Activity;
 using FileHandler;
 using NfcCommunication;
+using StateMachineHandler;
 using WorkflowActivities.Storage;
 using WorkflowDataHandler;
 using Xunit;
@@ -28,18 +29,6 @@ namespace Tests.Features
     public class FeatureActivityTests : IDisposable
     {
         private const int FEATURE_BANK = 3;
-
-        private class TestExecutor : Executor
-        {
-            public TestExecutor(StateMachine stateMachine) : base(stateMachine)
-            {
-            }
-
-            protected override void SetExecutionDoneReason()
-            {
-                ExecutionDone = ExecutionDone.Sequence;
-            }
-        }
 
         private readonly string _file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
         private readonly string _featureFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
@@ -100,7 +89,7 @@ namespace Tests.Features
                 machine.AddTransition(i.ToString(), new Transition(activities[i]) { OnSuccess = (i + 1).ToString() });
             }
 
-            new TestExecutor(machine).Execute();
+            new WorkflowExecutor(machine).Execute();
         }
 
         /// <summary>

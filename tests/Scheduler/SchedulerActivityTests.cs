@@ -10,6 +10,7 @@ using DeviceLayerInterface;
 using FileHandler;
 using Scheduler;
 using Scheduler.Activity;
+using StateMachineHandler;
 using Xunit;
 using static Tests.Scheduler.SimulatedBus;
 
@@ -39,17 +40,6 @@ namespace Tests.Scheduler
             public bool ScheduleOutputEnabled { get; set; }
             public List<string> Steps { get; } = new List<string>();
             public void SetCurrentStep(string step) => Steps.Add(step);
-        }
-
-        private class TestExecutor : Executor
-        {
-            public TestExecutor(StateMachine stateMachine) : base(stateMachine)
-            {
-            }
-
-            protected override void SetExecutionDoneReason()
-            {
-            }
         }
 
         private readonly SimulatedBus _bus = new SimulatedBus();
@@ -82,7 +72,7 @@ namespace Tests.Scheduler
             stateMachine.AddTransition(LOAD, new Transition(new LoadScheduleFileActivity(_content, false)) { OnSuccess = CHECK });
             stateMachine.AddTransition(CHECK, new Transition(new CheckSchedulerActivity(_content, false)) { OnSuccess = EXECUTE });
             stateMachine.AddTransition(EXECUTE, new Transition(new ExecuteScheduleActivity(_content, false)));
-            var executor = new TestExecutor(stateMachine);
+            var executor = new WorkflowExecutor(stateMachine);
             executor.LoggableEvent += (s, e) => _log.Add(e.Message);
 
             Assert.True(Task.Run(() => executor.Execute()).Wait(20000));
