@@ -24,5 +24,10 @@ namespace DevLayer
         public INode Node { get; }
 
         public object DeviceProperties => _description.Properties;
+
+        /// <summary>
+        /// The type of the device as the device database describes it.
+        /// </summary>
+        internal DeviceDescription Description => _description;
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using DeviceLayerInterface;
 
 namespace DevLayer
 {
@@ -46,15 +45,6 @@ namespace DevLayer
         public DeviceDescription FindDevice(string twelveNc, string version)
         {
             return Devices.FirstOrDefault(d => d.TwelveNc == twelveNc && d.Version == version);
-        }
-
-        /// <summary>
-        /// The type of a device the device layer identified (it bears its type's name and
-        /// version), or null.
-        /// </summary>
-        public DeviceDescription FindDevice(IDevice device)
-        {
-            return Devices.FirstOrDefault(d => d.Name == device.DisplayName && d.Version == device.Version);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using DeviceLayerInterface;
@@ -13,16 +12,14 @@ namespace FeaturesHandler
 {
     /// <summary>
     /// What the feature handlers of a device are initialised with; set up once when the system is
-    /// prepared. The device database is read on first use.
+    /// prepared. The features are those of the device's type in the device database.
     /// </summary>
     public class FeaturesHandlerInitializers : IFeaturesHandlerInitializers
     {
-        private readonly Lazy<DeviceDatabase> _database = new Lazy<DeviceDatabase>(DeviceDatabase.Load);
-
         public LinkedList<IMasterFeatureHandler> CreateFeatureHandlers(IDeviceLayer deviceLayer, IDevice device)
         {
             var handlers = new LinkedList<IMasterFeatureHandler>();
-            var description = _database.Value.FindDevice(device);
+            var description = (device as Device)?.Description;
             if (description != null)
             {
                 var featureInfos = description.Features
