@@ -6,7 +6,7 @@ partial class FullWorkflowStateMachineFactory
     /// True when the two custom values are needed, on the label or in the data log, so the
     /// specific label data step is added.
     /// </summary>
-    private bool IsSpecificLabelDataRequired(WorkflowStorage workflowStorage)
+    internal static bool IsSpecificLabelDataRequired(WorkflowStorage workflowStorage)
     {
         return workflowStorage.LabelPrintingSpecificData || workflowStorage.DataLoggingSpecificData;
     }

@@ -543,7 +543,7 @@ internal partial class WorkflowStateMachineFactory : IAbstractStateMachineFactor
 
         // Adds a label-data step after the factory-new reset. Its successor depends on the
         // configuration mode.
-        if (cl(workflowStorage))
+        if (FullWorkflowStateMachineFactory.IsSpecificLabelDataRequired(workflowStorage))
         {
             // In Configuration mode this continues to resetting the access level. Otherwise it
             // continues to the schedule step.
