@@ -4,11 +4,11 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using System.Xml.Serialization;
 using ActivitiesInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.ViewModel;
 using FeaturesHandler;
+using FileHandler;
 using WorkflowActivities.Storage;
 using WorkflowDataHandler;
 
@@ -164,15 +164,12 @@ namespace WorkflowActivities.Workflow
         /// </summary>
         private static void WriteRecord(Datalogging record, string path)
         {
-            var serializer = new XmlSerializer(typeof(List<Datalogging>));
+            var accessor = new NonStaticFileAccessor();
             var records = new List<Datalogging>();
 
             if (File.Exists(path))
             {
-                using (var reader = File.OpenRead(path))
-                {
-                    records = (List<Datalogging>)serializer.Deserialize(reader);
-                }
+                records = (List<Datalogging>)accessor.Load(path, typeof(List<Datalogging>));
             }
             else
             {
@@ -180,11 +177,7 @@ namespace WorkflowActivities.Workflow
             }
 
             records.Add(record);
-
-            using (var writer = File.Create(path))
-            {
-                serializer.Serialize(writer, records);
-            }
+            accessor.SaveObjectToXml(path, records, typeof(List<Datalogging>));
         }
     }
 }
