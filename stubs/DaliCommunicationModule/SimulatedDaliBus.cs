@@ -12,6 +12,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using CommLayer;
 using CommLayerInterface;
+using FileHandler;
 
 namespace DaliCommunicationModule
 {
@@ -45,18 +46,9 @@ namespace DaliCommunicationModule
         {
             var path = FilePath;
             var exists = File.Exists(path);
-            SimulatedDaliBus bus;
-            if (exists)
-            {
-                using (var stream = File.OpenRead(path))
-                {
-                    bus = (SimulatedDaliBus)new XmlSerializer(typeof(SimulatedDaliBus)).Deserialize(stream);
-                }
-            }
-            else
-            {
-                bus = new SimulatedDaliBus { Drivers = { SimulatedDriver.CreateDefault() } };
-            }
+            var bus = exists
+                ? (SimulatedDaliBus)new NonStaticFileAccessor().Load(path, typeof(SimulatedDaliBus))
+                : new SimulatedDaliBus { Drivers = { SimulatedDriver.CreateDefault() } };
 
             bus._path = path;
             bus._commands = DaliCommands.Load();
@@ -99,21 +91,12 @@ namespace DaliCommunicationModule
         /// </summary>
         internal static void Update(string path, Action<SimulatedDaliBus> change)
         {
-            var serializer = new XmlSerializer(typeof(SimulatedDaliBus));
-            var devices = new SimulatedDaliBus();
-            if (File.Exists(path))
-            {
-                using (var stream = File.OpenRead(path))
-                {
-                    devices = (SimulatedDaliBus)serializer.Deserialize(stream);
-                }
-            }
-
+            var accessor = new NonStaticFileAccessor();
+            var devices = File.Exists(path)
+                ? (SimulatedDaliBus)accessor.Load(path, typeof(SimulatedDaliBus))
+                : new SimulatedDaliBus();
             change(devices);
-            using (var stream = File.Create(path))
-            {
-                serializer.Serialize(stream, devices);
-            }
+            accessor.SaveObjectToXml(path, devices, typeof(SimulatedDaliBus));
         }
 
         private void Save()
