@@ -42,10 +42,7 @@ namespace ActivitiesExecutor
         /// </summary>
         public void ModifyTransition(string activityId, TransitionType transitionType, string targetActivityId)
         {
-            if (activityId != null && _transitions.TryGetValue(activityId, out Transition transition))
-            {
-                transition.SetTarget(transitionType, targetActivityId);
-            }
+            GetTransition(activityId)?.SetTarget(transitionType, targetActivityId);
         }
 
         /// <summary>
