@@ -17,7 +17,6 @@ namespace CommLayer.InterfaceProxy
         private const int IDENTIFICATION_BANK = 0;
         private const int FIRST_LOCATION = 3;
         private const int SIZE = 18;
-        private const int TWELVE_NC = 0;
         private const int FIRMWARE_VERSION = 6;
         private const int IDENTIFIER = 8;
         private const int IDENTIFIER_SIZE = 8;

@@ -40,7 +40,7 @@ namespace CommLayer
                 throw new ArgumentException(commType.ToString(), nameof(commType));
             }
 
-            if (address > 63)
+            if (address > NetworkAddressFactory.MAX_SHORT_ADDRESS)
             {
                 throw new ArgumentException(address.ToString(), nameof(address));
             }

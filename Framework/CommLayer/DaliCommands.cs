@@ -12,6 +12,7 @@ namespace CommLayer
     public static class DaliCommands
     {
         public const int RESET = 32;
+        public const int SET_SHORT_ADDRESS = 128;
         public const int ENABLE_WRITE_MEMORY = 129;
         public const int QUERY_CONTROL_GEAR_PRESENT = 145;
         public const int READ_MEMORY_LOCATION = 197;

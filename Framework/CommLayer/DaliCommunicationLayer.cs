@@ -13,7 +13,6 @@ namespace CommLayer
     /// </summary>
     internal class DaliCommunicationLayer : CommunicationLayer
     {
-        private const int MAX_SHORT_ADDRESS = 63;
         private const byte BROADCAST_COMMAND = 0xFF;
 
         private readonly Commands _commands;
@@ -43,7 +42,7 @@ namespace CommLayer
         public override IEnumerable<string> DeviceAddresses()
         {
             var addresses = new List<string>();
-            for (var shortAddress = 0; shortAddress <= MAX_SHORT_ADDRESS; shortAddress++)
+            for (var shortAddress = 0; shortAddress <= NetworkAddressFactory.MAX_SHORT_ADDRESS; shortAddress++)
             {
                 var node = new NetworkNode(Layout.Root.Type, new NetworkAddress(AddressType.ShortAddress, shortAddress));
                 byte[] answers;
@@ -111,7 +110,7 @@ namespace CommLayer
 
             switch (address.Type)
             {
-                case AddressType.ShortAddress when address.Value >= 0 && address.Value <= MAX_SHORT_ADDRESS:
+                case AddressType.ShortAddress when address.Value >= 0 && address.Value <= NetworkAddressFactory.MAX_SHORT_ADDRESS:
                     addressByte = (byte)((address.Value << 1) | 1);
                     return true;
                 case AddressType.Broadcast:

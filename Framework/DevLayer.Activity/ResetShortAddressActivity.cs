@@ -14,7 +14,6 @@ namespace DevLayer.Activity
     /// </summary>
     public class ResetShortAddressActivity : ActivitiesInterface.Activity
     {
-        private const int SET_SHORT_ADDRESS = 128;
         private const byte NO_SHORT_ADDRESS = 0xFF;
 
         private readonly IResetShortAddressActivityContent _activityContent;
@@ -48,7 +47,7 @@ namespace DevLayer.Activity
 
             // DALI takes a configuration command only when it comes twice in a row.
             var response = DeviceAccess.Send(_activityContent.CommunicationManager, _activityContent.WriteDevice.Node,
-                new[] { DaliCommands.DTR0, SET_SHORT_ADDRESS, SET_SHORT_ADDRESS }, new[] { NO_SHORT_ADDRESS });
+                new[] { DaliCommands.DTR0, DaliCommands.SET_SHORT_ADDRESS, DaliCommands.SET_SHORT_ADDRESS }, new[] { NO_SHORT_ADDRESS });
             if (response.Result != Result.OK)
             {
                 Fail(ResetShortAddressActivityStep.ResetShortAddressError, ExitCode.DeviceCommunicationError, DeviceActivitiesStrings.ShortAddressNotReset);

@@ -9,7 +9,7 @@ namespace NetworkLayout
     /// </summary>
     public static class NetworkAddressFactory
     {
-        private const int MAX_SHORT_ADDRESS = 63;
+        public const int MAX_SHORT_ADDRESS = 63;
 
         /// <summary>
         /// Creates the address of the given type for a node reached over the given protocol. A short
