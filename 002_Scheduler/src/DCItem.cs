@@ -352,13 +352,17 @@ namespace Scheduler
             }
 
             // This keeps the last _dataSize bytes, which are the low-order ones. For example, 258
-            // with a size of 2 gives 01 02. When _dataSize exceeds 8 the offset is negative,
-            // nothing is copied and the block stays all zero.
+            // with a size of 2 gives 01 02. When _dataSize exceeds 8 the eight bytes fill the end
+            // of the block and the bytes before them stay zero.
             var positiove = sourceArray.Length - _dataSize;
 
             if (positiove >= 0)
             {
                 Array.Copy(sourceArray, positiove, parsedData, 0, _dataSize);
+            }
+            else
+            {
+                Array.Copy(sourceArray, 0, parsedData, -positiove, sourceArray.Length);
             }
 
             return true;

@@ -365,7 +365,7 @@ namespace Scheduler
             ScheduleItems.Remove(selectedItem);
             ScheduleItems.AddAfter(nextLinkedListNode, selectedItem);
 
-            OnExecChanged();
+            OnDataChanged();
         }
 
         #endregion Schedule Methods

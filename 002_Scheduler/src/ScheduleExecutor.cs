@@ -850,12 +850,13 @@ namespace Scheduler
         {
             var msg = args.CommunicationMessage;
 
-            if (BitConverter.IsLittleEndian)
+            if (BitConverter.IsLittleEndian && msg.Data != null)
             {
                 Array.Reverse(msg.Data);
             }
-            // Any byte mismatch or unfinished result stops the schedule after the current item.
-            if (!msg.Data.SequenceEqual(_dataToVerify) || msg.Result != CommunicationFinished)
+            // Missing data, any byte mismatch or an unfinished result stops the schedule after the
+            // current item.
+            if (msg.Data == null || !msg.Data.SequenceEqual(_dataToVerify) || msg.Result != CommunicationFinished)
             {
                 OnScheduleStop(SchedulerResources.DCITEMCOMPAREFAIL);
                 _running = false;

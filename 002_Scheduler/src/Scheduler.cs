@@ -110,7 +110,8 @@ namespace Scheduler
 
             set
             {
-                string[] parts = value.Split(',');
+                // An empty text is an empty payload, as the getter writes one.
+                string[] parts = value.Length == 0 ? new string[0] : value.Split(',');
 
                 byte[] newArray = new byte[parts.Length];
                 bool haseErrors = false;
@@ -120,7 +121,7 @@ namespace Scheduler
                     byte tmp;
                     // byte.TryParse accepts the leading space left by the ", " separator, so text
                     // written by the getter loads back; a part outside 0–255, or an empty part
-                    // such as from "", fails.
+                    // such as from "1,,2", fails.
                     if (byte.TryParse(parts[i], out tmp))
                     {
                         newArray[i] = tmp;

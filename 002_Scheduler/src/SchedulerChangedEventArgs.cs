@@ -9,8 +9,8 @@ namespace Scheduler
     {
         /// <summary>
         /// Kind of change, as Schedule raises it: item = an item added or inserted, items = an item
-        /// (with its loop partner) removed or all cleared, data = an item moved up the list,
-        /// exec = an item moved down the list.
+        /// (with its loop partner) removed or all cleared, data = an item moved up or down the
+        /// list, exec = not raised by Schedule.
         /// </summary>
         public enum ChangeAction
         {

@@ -73,7 +73,7 @@ namespace Tests.Scheduler
             Assert.Equal("BeginFor Cmd EndFor", Layout(schedule));
             schedule.MoveDownTheList(0);
             Assert.Equal("Cmd BeginFor EndFor", Layout(schedule));
-            Assert.Equal(new[] { SchedulerChangedEventArgs.ChangeAction.data, SchedulerChangedEventArgs.ChangeAction.exec }, _changes.ToArray());
+            Assert.Equal(new[] { SchedulerChangedEventArgs.ChangeAction.data, SchedulerChangedEventArgs.ChangeAction.data }, _changes.ToArray());
         }
 
         [Fact]
@@ -92,6 +92,7 @@ namespace Tests.Scheduler
         [InlineData("1,2", 4, "01-02-00-00", null)]
         [InlineData("1F, 10", 2, "1F-0A", null)]
         [InlineData("258", 2, "01-02", null)]
+        [InlineData("258", 10, "00-00-00-00-00-00-00-00-01-02", null)]
         [InlineData("1,2,3", 2, "00-00", "2 bytes")]
         [InlineData("1,zz", 2, "00-00", "'zz'")]
         [InlineData("65536", 2, "00-00", "65535")]
@@ -121,7 +122,7 @@ namespace Tests.Scheduler
         [Theory]
         [InlineData("1, 2, 255", new byte[] { 1, 2, 255 })]
         [InlineData("1,300", new byte[] { 7 })]
-        [InlineData("", new byte[] { 7 })]
+        [InlineData("", new byte[0])]
         public void CmdItemDataKeepsThePreviousBytesOnABadPart(string data, byte[] expected)
         {
             var item = new CmdItem { DataArray = new byte[] { 7 } };

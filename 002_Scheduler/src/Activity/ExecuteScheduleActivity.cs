@@ -94,9 +94,12 @@ namespace Scheduler.Activity
                     }
                 }
             }
-            // Runs after the loop even if the last state change already called HandleDone, so done
-            // can be signalled twice.
-            HandleDone(true);
+            // With executors, the last one's stop has already signalled done from the state
+            // handler; only a run without schedules signals it here.
+            if (_schedulersExecutor.Count == 0)
+            {
+                HandleDone(true);
+            }
         }
 
         private bool StartScheduler(ScheduleExecutor schedule)
