@@ -61,8 +61,8 @@ internal class DeviceStateMachineFactory : IAbstractStateMachineFactory
             OnFailure = STOP
         });
 
-        // Every failure before this point goes straight to STOP and skips FinalizeCommunication,
-        // so a connection opened earlier is not closed by this sequence.
+        // Every failure before this point goes straight to STOP and skips FinalizeCommunication;
+        // STOP stops the communication services, which closes a connection opened earlier.
         stateMachine.AddTransition(LOG_DEVICE_PROPERTIES, new Transition(new LogDevicePropertiesActivity(workflowStorage, true))
         {
             OnSuccess = FINALIZE_COMMUNICATION,

@@ -380,14 +380,14 @@ partial class FullWorkflowStateMachineFactory : IAbstractStateMachineFactory
                 OnSuccess = DATA_LOGGING_WAIT_FOR_DEVICE_LEAVE
             });
         // Logging after a successful configuration; success goes on to the batch guard, while a
-        // skip falls back to the plain DATA_LOGGING entry, which then waits for the device to
-        // leave without checking the batch.
+        // skip waits for the device to leave without checking the batch (the plain DATA_LOGGING
+        // entry's skip may be sent back to the label steps by ModifyStateMachine).
         stateMachine.AddTransition(
             DATA_LOGGING_WAIT_FOR_DEVICE_LEAVE,
             new Transition(new WorkflowActivity.DataLoggingActivity(workflowStorage, waitForUserInput))
             {
                 OnSuccess = BATCH_COMPLETED_GUARD,
-                OnSkip = DATA_LOGGING,
+                OnSkip = DONE_AND_WAIT_FOR_DEVICE_LEAVE,
                 OnRetry = DATA_LOGGING_WAIT_FOR_DEVICE_LEAVE
             });
 

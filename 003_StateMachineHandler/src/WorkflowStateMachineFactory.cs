@@ -136,7 +136,7 @@ internal partial class WorkflowStateMachineFactory : IAbstractStateMachineFactor
                 OnSuccess = LOAD_SCHEDULE,
                 OnFailure = STOP,
                 OnCancel = CancelTarget,
-                OnSkip = DATA_LOGGING_WAIT_FOR_DEVICE,
+                OnSkip = LOAD_SCHEDULE,
                 OnRetry = VALIDATE_DIRECT_PRINTER_AFTER_OPEN_FILE
             });
 

@@ -210,23 +210,47 @@ namespace Tests.Gui
         }
 
         /// <summary>
-        /// The printer is not connected when the file is opened: the user connects it and retries.
-        /// A cancel at the batch size goes to the next-device prompt (the DALI flow's cancel target).
+        /// The printer is not connected when the file is opened: the user connects it and retries,
+        /// or skips the check and goes on to the schedule. A cancel at the batch size goes to the
+        /// next-device prompt (the DALI flow's cancel target).
         /// </summary>
-        [Fact]
-        public void DaliPrinterRetryAndBatchCancelAnsweredByTheUser()
+        [Theory]
+        [InlineData(UserAction.Retry)]
+        [InlineData(UserAction.Skip)]
+        public void DaliPrinterRetryOrSkipAndBatchCancelAnsweredByTheUser(UserAction printerAnswer)
         {
             var storage = NewStorage(CommType.Dali, "features-dali.xml");
             storage.ConfigurationMode = DeviceConfigurationMode.Configuration;
             ConnectPrinter(storage, false);
             var gui = new Gui(storage)
-                .Answer(Step.PrinterError, UserAction.Retry, () => Directory.CreateDirectory(Path.Combine(_folder, "labels")))
+                .Answer(Step.PrinterError, printerAnswer, () => Directory.CreateDirectory(Path.Combine(_folder, "labels")))
                 .Answer(Step.EnterBatchSize, UserAction.Cancel);
 
             gui.Run(CommType.Dali, ExecutionDone.Sequence, DeviceConfigurationMode.BatchSize, true, Step.DoneAndConnectNextDevice);
 
-            Assert.Equal(Expected(Step.PrepareSystem, Step.OpenFile, Step.ValidateDirectPrinter, Step.PrinterError, Step.ValidateDirectPrinter,
-                Step.LoadSchedule, Step.EnterBatchSize, Step.DoneAndConnectNextDevice, Step.Stop), gui.Path);
+            var retried = printerAnswer == UserAction.Retry ? new[] { Step.ValidateDirectPrinter } : new Step[0];
+            Assert.Equal(Expected(Step.PrepareSystem, Step.OpenFile, Step.ValidateDirectPrinter, Step.PrinterError).Concat(retried)
+                .Concat(Expected(Step.LoadSchedule, Step.EnterBatchSize, Step.DoneAndConnectNextDevice, Step.Stop)).ToList(), gui.Path);
+        }
+
+        /// <summary>
+        /// The data log after a configured device cannot be written and the user skips it: the flow
+        /// waits for the device to leave instead of exporting and printing the device again.
+        /// </summary>
+        [Fact]
+        public void NfcSkippedDataLogWaitsForTheDeviceToLeave()
+        {
+            var storage = NewStorage(CommType.Nfc, "features-nfc.xml");
+            // A file stands where the data log folder would be.
+            File.WriteAllText(Path.Combine(_folder, "log"), string.Empty);
+            storage.DataLoggingEnabled = true;
+            storage.DataLoggingFileLocation = Path.Combine(_folder, "log");
+            var gui = new Gui(storage).Answer(Step.DataLoggingError, UserAction.Skip);
+
+            gui.Run(CommType.Nfc, ExecutionDone.Sequence, DeviceConfigurationMode.BatchSize, true, Step.WaitForDeviceLeave);
+
+            Assert.Equal(Expected(Step.AssignConfigurationResult, Step.DataLogging, Step.DataLoggingError, Step.WaitForDeviceLeave, Step.Stop),
+                gui.Path.Skip(gui.Path.Count - 5).ToList());
         }
 
         [Theory]

@@ -27,7 +27,7 @@ namespace StateMachineHandler.MultiOneBasicStateMachineFactories
 
             stateMachine.StartActivityId = PREPARE_SYSTEM;
 
-            stateMachine.FinalActivitiesIds = new List<string> { STOP };
+            stateMachine.FinalActivitiesIds = new List<string> { STOP, FAIL_STOP };
 
             // Shutdown goes through the normal STOP activity and not through FAIL_STOP.
             stateMachine.ShutdownActivityId = STOP;

@@ -66,9 +66,9 @@ namespace StateMachineHandler.MultiOneBasicStateMachineFactories
                 OnFailure = STOP
             });
 
-            // Uses the MultiOneExpress profile for identification, the same profile the write
+            // Uses the Production profile for identification, the same profile the write
             // workflow passes.
-            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.MultiOneExpress))
+            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.Production))
             {
                 OnSuccess = GET_DEVICE_PROPERTIES,
                 OnFailure = STOP
