@@ -25,7 +25,8 @@ namespace WorkflowActivities
         protected override void ResetActivity()
         {
             // Skipping needs both values non-empty; if either is null or empty the user is still
-            // asked. The flag is only ever set here, never cleared.
+            // asked. The flag is worked out afresh on every reset.
+            _userInputSkipped = false;
             if (!string.IsNullOrEmpty(_activityContent.SpecificLabelDataValue1) &&
                 !string.IsNullOrEmpty(_activityContent.SpecificLabelDataValue2))
             {

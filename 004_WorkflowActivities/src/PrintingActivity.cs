@@ -43,8 +43,8 @@ namespace WorkflowActivities
 
         protected override void RunActivity()
         {
-            // With label printing disabled the step succeeds at once and the label image is left
-            // undisposed.
+            // With label printing disabled no label image was generated, so the step succeeds at
+            // once with nothing to dispose.
             if (!_activityContent.LabelPrintingEnablePrinter)
             {
                 InvokeDone(new SuccessPurpose());

@@ -63,8 +63,7 @@ namespace Tests.Activities
             Storage.LabelDataEnabled = true;
             Storage.LabelDataLocation = Path.Combine(Folder, "missing");
 
-            // Without a user the stored action decides the outcome, and none counts as success.
-            Assert.Equal("OnSuccess", Run(new GenerateAndExportLabelDataActivity(Storage, false)));
+            Assert.Equal("OnFailure", Run(new GenerateAndExportLabelDataActivity(Storage, false)));
 
             Assert.Equal(ExitCode.InvalidData, Storage.LastExitCode);
             Assert.Equal("ExportLabelDataError", Storage.StepAndGuiMessage.Item1);
@@ -137,7 +136,8 @@ namespace Tests.Activities
             {
                 var lines = File.ReadAllLines(files[0]);
                 Assert.StartsWith("Station id,Test program ID,Code STEP 1,Code STEP 2,", lines[0]);
-                Assert.Equal(new[] { "4711", "3", "100200300500", "00172A3B4C5D6E02", "DSD" }, lines[1].Split(',').Skip(1).Take(5));
+                Assert.Equal(new[] { "4711", "3", "100200300500", "00172A3B4C5D6E02" }, lines[1].Split(',').Take(4));
+                Assert.Matches("^[0-9]{14},DSD,", string.Join(",", lines[1].Split(',').Skip(4)));
             }
             else if (situation == "FolderMissing")
             {

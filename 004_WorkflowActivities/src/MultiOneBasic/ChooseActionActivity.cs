@@ -29,8 +29,8 @@ namespace WorkflowActivities.MultiOneBasic
 
         protected override void ResetActivity()
         {
-            // Clears the displayed step so a rerun starts without a stale step.
-            _activityContent.SetCurrentStep(ChooseActionActivityStep.None.ToString());
+            // Shows the choose-action step so a rerun starts without a stale step.
+            _activityContent.SetCurrentStep(ChooseActionActivityStep.ChooseUserAction.ToString());
         }
 
         protected override void RunActivity()

@@ -32,9 +32,9 @@ namespace WorkflowActivities.MultiOneBasic
 
         protected override void RunActivity()
         {
-            // The step is set before the services stop, so the write-in-progress state is visible
-            // while they shut down.
-            _activityContent.SetCurrentStep(MultiOneBasicStopActivityStep.WriteInProgress.ToString());
+            // The step is set before the services stop, so the stop state is visible while they
+            // shut down.
+            _activityContent.SetCurrentStep(MultiOneBasicStopActivityStep.MultiOneBasicStop.ToString());
             _activityContent.BasicUserAction = BasicUserAction.Process;
 
             // Stop the CommunicationManager

@@ -97,7 +97,7 @@ namespace WorkflowActivities.MultiOneExpress
 
         protected override void ResetActivity()
         {
-            _activityContent.SetCurrentStep(System.Enum.GetName(typeof(DetermineFeaturesToReadStep), DetermineFeaturesToReadStep.DeterminingFeaturesSupported));
+            _activityContent.SetCurrentStep(System.Enum.GetName(typeof(DetermineFeaturesToReadStep), DetermineFeaturesToReadStep.DetermineFeaturesToRead));
         }
 
         protected override void RunActivity()
@@ -113,7 +113,7 @@ namespace WorkflowActivities.MultiOneExpress
             if (!_activityContent.ShouldReadAocValue && !_activityContent.ShouldReadMinDimLevel1To10V)
             {
                 // The GUI message here is the number 42 as text, not a localized string.
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(System.Enum.GetName(typeof(DetermineFeaturesToReadStep), DetermineFeaturesToReadStep.NoSupportedFeaturesFound), 42.ToString());
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(System.Enum.GetName(typeof(DetermineFeaturesToReadStep), DetermineFeaturesToReadStep.DetermineFeaturesToReadError), 42.ToString());
 
                 FinishAsUnsuccessful();
                 return;

@@ -96,9 +96,10 @@ namespace WorkflowActivities.Workflow
                 // ns, for example 20240131-235959-1234567.csv; two exports in the same tick would
                 // share a name.
                 var fileName = $"{timeStamp.ToString("yyyyMMdd-HHmmss-FFFFFFF")}.csv";
-                // Values go in column order: the timestamp lands in "Station id" and the luminaire
-                // in "Test program ID", so the headers and this row must be changed together.
-                exportDataTable.Rows.Add(timeStamp.ToString("yyyyMMddHHmmss"), factoryLinkViewModel.Luminaire.Value, factoryLinkViewModel.LuminaireVersion.Value, twelveDigit, alternativeIdentifier, "DSD", appVersion.Major, appVersion.Minor, appVersion.Micro, appVersion.Update);
+                // Values go in column order: the luminaire in "Station id", its version in "Test
+                // program ID", the two codes, then the timestamp, so the headers and this row must be
+                // changed together.
+                exportDataTable.Rows.Add(factoryLinkViewModel.Luminaire.Value, factoryLinkViewModel.LuminaireVersion.Value, twelveDigit, alternativeIdentifier, timeStamp.ToString("yyyyMMddHHmmss"), "DSD", appVersion.Major, appVersion.Minor, appVersion.Micro, appVersion.Update);
 
                 // Only a failed write stops the workflow; the exit code, GUI message and result
                 // are set before FinishAsUnsuccessful so they are reported.

@@ -126,8 +126,15 @@ namespace WorkflowActivities.Workflow
                 }
             }
 
-            // The user is asked to confirm only after a fully successful export; on error the
-            // activity goes straight to the outcome below.
+            // An error ends the activity unsuccessfully; with user input the user chooses to skip,
+            // retry or cancel.
+            if (hasCreateFileIssue || hasWriteFileIssue)
+            {
+                FinishAsUnsuccessful();
+                return;
+            }
+
+            // The user is asked to confirm only after a fully successful export.
             if (WaitForUserInput)
                 if (!hasCreateFileIssue && !hasWriteFileIssue)
                 {
@@ -142,7 +149,7 @@ namespace WorkflowActivities.Workflow
             }
 
             // Without user input the stored UserAction decides the outcome; any value not listed
-            // counts as success, also after an error.
+            // counts as success.
             switch (_generateAndExportLabelDataActivityContent.UserAction)
             {
                 case UserAction.Skip:

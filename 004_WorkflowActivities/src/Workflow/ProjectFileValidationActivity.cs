@@ -48,7 +48,7 @@ namespace WorkflowActivities.Workflow
                         // with neither, the run fails before the project file is read.
                         if (!_activityContent.LabelDataEnabled && !_activityContent.LabelPrintingEnablePrinter)
                         {
-                            base.InvokeLoggableEvent(Languages.GetEnglishResourceTextFromResource(WorkflowStrings.ProjectFileValidation_Activity_Validation_SavingDbData), ActivitiesInterface.LoggableEventArgs.Levels.Error);
+                            base.InvokeLoggableEvent(Languages.GetEnglishResourceTextFromResource(WorkflowStrings.ProjectFileValidation_Activity_LabelPrintingNotEnabled), ActivitiesInterface.LoggableEventArgs.Levels.Error);
                             ShowUserErrorMessageAndHandleUserInput(Languages.PrefixWithErrorNumber(WorkflowStrings.ProjectFileValidation_Activity_LabelPrintingNotEnabled), ActivitiesInterface.ExitCode.ProjectFileValidation_LabelPrintingNotEnabled);
                             return;
                         }
@@ -65,6 +65,9 @@ namespace WorkflowActivities.Workflow
                             return;
                         }
 
+                        // Enum.Parse throws if the protocol text names no CommType member; it runs
+                        // before any setting is copied, so such a file leaves the content as it was.
+                        var communicationType = (CommLayerInterface.CommType)Enum.Parse(typeof(CommLayerInterface.CommType), projectFile.OrderSettings.Protocol);
                         _activityContent.ConfigurationMode = DeviceConfigurationMode.BatchSize;
                         _activityContent.LabelPrintingSpecificData = true;
                         _activityContent.BatchSizeLoadedFromProjectFile = true;
@@ -72,9 +75,7 @@ namespace WorkflowActivities.Workflow
                         _activityContent.FeatureConfigFileData = projectFile.SaveData;
                         _activityContent.SpecificLabelDataValue1 = projectFile.OrderSettings.CustomField1;
                         _activityContent.SpecificLabelDataValue2 = projectFile.OrderSettings.CustomField2;
-                        // Enum.Parse throws if the protocol text names no CommType member, and
-                        // this happens after the fields above are already assigned.
-                        _activityContent.CommunicationType = (CommLayerInterface.CommType)Enum.Parse(typeof(CommLayerInterface.CommType), projectFile.OrderSettings.Protocol);
+                        _activityContent.CommunicationType = communicationType;
                         // Set last, only after every setting was copied, so a skipped reload
                         // always follows a complete load.
                         _activityContent.SkipReloadingFile = true;
