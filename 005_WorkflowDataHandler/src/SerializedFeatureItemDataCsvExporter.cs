@@ -90,9 +90,9 @@ namespace WorkflowDataHandler
                     }
 
                     this._unitHeader.Append(itemParamValue + ',');
-                    // Values are written as-is, without quoting, so a comma inside a value shifts
-                    // the columns after it.
-                    this._data.Append(item.ItemValue + ',');
+                    // A value holding a comma, a quote or a line break is quoted, so it stays in its
+                    // column.
+                    this._data.Append(FileHandler.Csv.CsvHandler.Quote(item.ItemValue ?? string.Empty) + ',');
                 }
             }
         }

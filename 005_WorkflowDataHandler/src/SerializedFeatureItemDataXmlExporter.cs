@@ -136,9 +136,10 @@ namespace WorkflowDataHandler
                 name = name.Replace(Constants.XmlDataConstants.TemporaryXmlDataSeperator.ToString(), Constants.XmlDataConstants.XmlPlaceholderForInvalidFirstCharacter);
             }
 
-            if (name.StartsWith(Constants.XmlDataConstants.XmlPlaceholderForInvalidFirstCharacter))
+            // An element name may not start with a digit, so the placeholder goes before it.
+            if (name.Length > 0 && Char.IsDigit(name[0]))
             {
-                name = Constants.XmlDataConstants.XmlPlaceholderForInvalidFirstCharacter + name.Remove(0, 1);
+                name = Constants.XmlDataConstants.XmlPlaceholderForInvalidFirstCharacter + name;
             }
             stringParts = name.Split(Constants.XmlDataConstants.XmlDataSeperator);
 

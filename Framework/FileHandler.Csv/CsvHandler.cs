@@ -43,7 +43,7 @@ namespace FileHandler.Csv
         /// <summary>
         /// Quotes a field that holds the separator, a quote or a line break, doubling its quotes.
         /// </summary>
-        private static string Quote(string field)
+        public static string Quote(string field)
         {
             if (field.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
             {

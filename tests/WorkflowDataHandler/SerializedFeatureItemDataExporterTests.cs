@@ -32,6 +32,7 @@ namespace Tests.WorkflowDataHandler
             feature.ItemValues.Add(new SerializedFeatureItemData("light level", "80\0", "%"));
             feature.ItemValues.Add(output);
             feature.ItemValues.Add(new SerializedFeatureItemData("Length", "2", string.Empty));
+            feature.ItemValues.Add(new SerializedFeatureItemData("1 to 10 volt", "1,5", "V"));
             return new List<SerializedFeatureItemData> { feature };
         }
 
@@ -62,6 +63,7 @@ namespace Tests.WorkflowDataHandler
             Assert.Equal("80", feature.SelectSingleNode("LightLevel").InnerText);
             Assert.Equal("350", feature.SelectSingleNode("Output/Current").InnerText);
             Assert.Equal("2", feature.SelectSingleNode("Length").InnerText);
+            Assert.Equal("1,5", feature.SelectSingleNode("_1To10Volt").InnerText);
         }
 
         [Fact]
@@ -79,7 +81,7 @@ namespace Tests.WorkflowDataHandler
 
             Assert.Equal(1, nodes.Count);
             Assert.Equal("Aoc", nodes[0].Name);
-            Assert.Equal("<LightLevel>80</LightLevel><Output><Current>350</Current></Output>", nodes[0].InnerXml);
+            Assert.Equal("<LightLevel>80</LightLevel><Output><Current>350</Current></Output><_1To10Volt>1,5</_1To10Volt>", nodes[0].InnerXml);
         }
 
         [Fact]
@@ -91,7 +93,7 @@ namespace Tests.WorkflowDataHandler
             new SerializedFeatureItemDataCsvExporter().Export(Features(), path);
 
             Assert.Equal(
-                new[] { "aoc-light level,aoc-current,aoc-Length,", "%,mA,,", "80\0,350,2," },
+                new[] { "aoc-light level,aoc-current,aoc-Length,aoc-1 to 10 volt,", "%,mA,,V,", "80\0,350,2,\"1,5\"," },
                 File.ReadAllLines(path + ".csv"));
         }
     }
