@@ -43,11 +43,15 @@ namespace CalleNia
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            // Captured before FontSize is reassigned below, so the ceiling is the authored size
-            // and not a scaled one.
-            _maxFontSize = FontSize;
+            // Captured on the first load only, before FontSize is reassigned below, so the ceiling
+            // is the authored size and not a scaled one; a later load (e.g. after switching tabs)
+            // keeps it and the one size handler.
+            if (_maxFontSize == 0)
+            {
+                _maxFontSize = FontSize;
 
-            SizeChanged += OnSizeChanged;
+                SizeChanged += OnSizeChanged;
+            }
 
             FontSize = GetMaximalFontSize(ActualWidth, ActualHeight);
         }
