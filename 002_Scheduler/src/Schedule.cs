@@ -468,11 +468,6 @@ namespace Scheduler
             ScheduleChanged?.Invoke(this, new SchedulerChangedEventArgs(SchedulerChangedEventArgs.ChangeAction.data));
         }
 
-        private void OnExecChanged()
-        {
-            ScheduleChanged?.Invoke(this, new SchedulerChangedEventArgs(SchedulerChangedEventArgs.ChangeAction.exec));
-        }
-
         #endregion Event Handler
 
         #region Validation

@@ -153,16 +153,9 @@ namespace WorkflowDataHandler
                 }
                 else
                 {
-                    string convertedStringPart;
-                    if (Char.IsDigit(name[0]))
-                    {
-                        convertedStringPart = currentStringPart;
-                    }
-                    else
-                    {
-                        convertedStringPart = Utility.StringHelper.ToUpperFirstLetter(currentStringPart);
-                    }
-                    convertedName.Append(convertedStringPart);
+                    // The placeholder above keeps the name from starting with a digit, so every part
+                    // is capitalised.
+                    convertedName.Append(Utility.StringHelper.ToUpperFirstLetter(currentStringPart));
                 }
                 i += 1;
             }

@@ -136,10 +136,9 @@ namespace WorkflowActivities.Workflow
 
             // The user is asked to confirm only after a fully successful export.
             if (WaitForUserInput)
-                if (!hasCreateFileIssue && !hasWriteFileIssue)
-                {
-                    WaitForUserToCompleteInteraction();
-                }
+            {
+                WaitForUserToCompleteInteraction();
+            }
 
             // A termination request overrides any user action recorded in the content.
             if (Terminating)
